@@ -1,0 +1,19 @@
+using UnityEngine;
+
+
+namespace Oblerio
+{
+	public class AlignTopDownCamera : MonoBehaviour
+	{
+		public MoveTopDownPlayer Player;
+		public Vector3 Shift;
+
+		// ------------------------------------------------------------------------
+		// Update is called once per frame
+		// ------------------------------------------------------------------------
+		void Update()
+		{
+			transform.position = Vector3.Lerp(transform.position, Player.transform.position + Shift, 0.1f);
+		}
+	}
+} // namespace Oblerio

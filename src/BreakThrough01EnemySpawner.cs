@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+namespace Oblerio
+{
+	public class BreakThrough01EnemySpawner : EnemySpawner
+	{
+
+	} // class BreakThrough01EnemySpawner
+} // namespace Oblerio

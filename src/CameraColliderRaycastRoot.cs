@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Oblerio
+{
+    public class CameraColliderRaycastRoot : MonoBehaviour
+    {
+        void Start1()
+        {
+
+        }
+
+        void FixedUpdate1()
+        {
+            
+        }
+    }
+}

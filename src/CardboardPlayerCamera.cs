@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Oblerio {
+	public class CardboardPlayerCamera : PlayerCamera {
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Oblerio {
+
+	public class CloneRoom : MonoBehaviour {
+
+		public GameObject Source;
+
+		void Awake () {
+			var new_obj = (GameObject)GameObject.Instantiate(Source, transform.position, transform.rotation);
+		}
+	
+	}
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Oblerio
+{
+    public class Coop1GameSession : CoopGameSession
+    {
+    }
+}

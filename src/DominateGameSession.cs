@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+namespace Oblerio
+{
+	public class DominateGameSession : MissionGameSession
+	{
+
+	} // class DominateGameSession
+} // namespace Oblerio

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Oblerio {
+    public class Enemy07Bullet : PhysicsBullet {
+
+
+
+    }
+
+}

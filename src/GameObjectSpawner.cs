@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Oblerio {
+    public class GameObjectSpawner : PrefabSpawner<GameObject> {
+        public string ResourceName;
+
+        private void Awake () {
+            GameObject prefab = Resources.Load<GameObject>(ResourceName);
+            GameObject spawned = (GameObject)Instantiate(prefab, transform.position, transform.rotation);
+            Spawned(spawned);
+        }
+
+    }
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Oblerio
+{
+	public class HoverBoardTrigger : MonoBehaviour
+	{
+		void OnTriggerEnter(Collider other)
+		{
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace Oblerio
+{
+    using UnityEngine;
+
+    public class InviteToMultiplayerSpawner : ResourceSpawner<InviteToMultiplayerCanvas>
+    {
+        private void Awake()
+        {
+            Resource = typeof(InviteToMultiplayerCanvas).Name;
+            Spawn();
+        }
+    }
+
+}

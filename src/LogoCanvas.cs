@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Oblerio
+{
+    public class LogoCanvas : MonoBehaviour
+    {
+        void Start ()
+        {
+        }
+    }
+}

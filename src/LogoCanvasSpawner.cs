@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Oblerio
+{
+    public class LogoCanvasSpawner : ResourceSpawner<LogoCanvas>
+    {
+        void Awake ()
+        {
+            Resource = "LogoCanvas";
+            UseTransforms = true;
+            Spawn();
+        }
+
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace Oblerio
+{
+    public class MatchStandardHudCanvasSpawner : ResourceSpawner<MatchStandardHudCanvas>
+    {
+        void Awake ()
+        {
+            Resource = "MatchStandardHudCanvas";
+            UseTransforms = true;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MoveTouch : ViveController
+{
+	// Update is called once per frame
+	void Update ()
+	{
+
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Oblerio
+{
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Oblerio
+{
+    public class PauseMenuSpawn : MonoBehaviour
+    {
+        public GameObject Prefab;
+
+        void Awake ()
+        {
+            Instantiate(Prefab);
+        }
+    }
+}

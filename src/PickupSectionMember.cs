@@ -1,0 +1,6 @@
+namespace Oblerio
+{
+	public class PickupSectionMember : SectionMember
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Oblerio
+{
+	public class PickupSpawner1 : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Oblerio
+{
+	public class PickupSpawnerRate : MonoBehaviour
+	{
+		void Start()
+		{
+		}
+	}
+}

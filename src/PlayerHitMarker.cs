@@ -1,0 +1,76 @@
+using UnityEngine;
+using System.Collections;
+
+namespace  Oblerio 
+{
+	public class PlayerHitMarker : MonoBehaviour {
+		public Material HitMaterial;
+		public Renderer[] HitRenderers;
+		public int Duration = 7;
+		
+		private bool is_hit;
+		private Material[] OriginalMaterials;
+		
+		void OnEnable()
+		{
+			is_hit = false;
+			
+			if( OriginalMaterials==null )
+			{
+				UpdateOriginalMaterials();
+			}
+			else
+			{
+				for(int i=0;i<HitRenderers.Length;++i)
+				{
+					var render = HitRenderers[i];
+					render.material = OriginalMaterials[i];
+				}
+			}
+		}
+
+		public void UpdateOriginalMaterials()
+		{
+			if( OriginalMaterials==null ){
+				OriginalMaterials = new Material[HitRenderers.Length];
+			}
+			for(int i=0;i<HitRenderers.Length;++i)
+			{
+				var render = HitRenderers[i];
+				OriginalMaterials[i] = render.material;
+			}
+		}
+		
+		public void Hit()
+		{
+			if( !is_hit && enabled)
+			{
+				StartCoroutine( update_meterials() );
+			}
+		}
+		
+		IEnumerator update_meterials ()
+		{
+			is_hit = true;
+			
+			for( int i=0; i<HitRenderers.Length; ++i )
+			{
+				var render = HitRenderers[i];
+				render.material = HitMaterial;
+			}
+			
+			for(int i=0;i<Duration;++i)
+			{
+				yield return null;
+			}
+			
+			for( int i=0; i<HitRenderers.Length; ++i )
+			{
+				var render = HitRenderers[i];
+				render.material = OriginalMaterials[i];
+			}
+			
+			is_hit = false;
+		}
+	}	
+}

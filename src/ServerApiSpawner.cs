@@ -1,0 +1,7 @@
+using UnityEngine;
+using SimpleJSON;
+
+namespace Oblerio {
+	public class ServerApiSpawner : StaticPrefabSpawner<ServerApi> {
+	}
+}

@@ -1,0 +1,11 @@
+/*
+ * A component that declares no members.
+ */
+using UnityEngine;
+
+namespace Oblerio
+{
+    public class ServerReloadOnDisconnect : MonoBehaviour
+    {
+    }
+}

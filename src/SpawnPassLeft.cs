@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Oblerio {
+
+	public class SpawnPassLeft : SpawnRoom {
+		
+		protected override void Awake () {
+			base.Awake();
+			Name = "PassLeft";
+		}
+
+	}
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace Oblerio {
+
+	public class SpawnRoom : MonoBehaviour {
+		public Mesh RoomMesh;
+		[HideInInspector]
+		public string Name;
+		
+		protected virtual void Awake () {
+		}
+
+		public virtual void RoomLoaded (Room room) {
+			room.transform.position = transform.position;
+			room.transform.rotation = transform.rotation;
+		}
+	}
+
+}

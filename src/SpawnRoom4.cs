@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Oblerio {
+
+	public class SpawnRoom4 : SpawnRoom {
+
+		protected override void Awake () {
+			base.Awake();
+			Name = "Room4";
+		}
+
+	}
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Oblerio
+{
+	public class Spectator : MonoBehaviour
+	{
+		void Start()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Oblerio
+{
+public class TeamDeathMatchTeam : Team
+{
+
+}
+}

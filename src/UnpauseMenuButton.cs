@@ -1,0 +1,14 @@
+namespace Oblerio
+{
+    public class UnpauseMenuButton : MenuButton
+    {
+        protected override void OnClick ()
+        {
+            if (!enabled)
+                return;
+
+            GetComponentInParent<PauseMenu>().Toggle(false);
+        }
+
+    }
+}

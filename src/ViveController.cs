@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ViveController : MonoBehaviour
+{
+	// Use this for initialization
+	protected virtual void Start ()
+	{
+	
+	}
+}
