@@ -53,6 +53,7 @@ namespace Oblerio {
             Socket.OnConnection += Socket_OnConnection;
             Socket.OnBroadcast += Socket_OnBroadcast;
             MessageHandlers.Add(NetworkMessageType.ClientInfo, OnClientInfo);
+            MultiplayerMonitor.Listen(this);
             Socket.Start();
             Socket.ListenBroadcast();
             // The three-second wait gives a broadcast the first chance; if one already started a

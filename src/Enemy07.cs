@@ -35,7 +35,7 @@ namespace Oblerio {
         }
 
         public bool ApplyHit (int source_id, HitSourceType source_type, Vector3 source, Vector3 direction, Vector3 point, int amount) {
-            if (source_type == HitSourceType.Player) HitMarker.Hit();
+            if (source_type == HitSourceType.PlayerShoot) HitMarker.Hit();
             if (!ApplyDamage(amount)) return false;
             PoolManager.Pool("Enemy07Destroy", RotationPivot.position, Quaternion.identity);
             OnDead();

@@ -6,7 +6,7 @@ namespace Oblerio {
         public event System.Action<EnergyCore> Destroyed;
 
         public bool ApplyHit (int source_id, HitSourceType source_type, Vector3 source, Vector3 direction, Vector3 point, int amount) {
-            if (source_type != HitSourceType.Player) return false;
+            if (source_type != HitSourceType.PlayerShoot) return false;
             if (!enabled) return false;
             enabled = false;
             PoolManager.Pool("EnergyCoreDestroyFX", transform.position, transform.rotation);

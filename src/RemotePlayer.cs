@@ -46,7 +46,7 @@ namespace Oblerio
 		
 		public bool ApplyHit (int source_id, HitSourceType source_type, Vector3 source, Vector3 direction, Vector3 point, int amount)
 		{
-			if ( source_type != HitSourceType.LocalPlayer )
+			if ( source_type != HitSourceType.PlayerShoot )
 				return false;
 
 			NetworkWriter writer = net.InitWriter(NetworkMessageType.ApplyHit);

@@ -10,6 +10,10 @@ namespace Oblerio {
 		protected virtual void Awake () {
 		}
 
+		void Start () {
+			StartCoroutine(RoomLoader.LoadRoomAsync(Name, RoomLoaded));
+		}
+
 		public virtual void RoomLoaded (Room room) {
 			room.transform.position = transform.position;
 			room.transform.rotation = transform.rotation;

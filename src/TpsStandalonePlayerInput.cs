@@ -12,10 +12,10 @@ namespace Oblerio
     {
         public class PlayerAction : PlayerInputAction
         {
-            private Player player;
+            private Rewired.Player player;
             private string action_name;
 
-            public PlayerAction(Player player, string action_name)
+            public PlayerAction(Rewired.Player player, string action_name)
             {
                 this.player = player;
                 this.action_name = action_name;
@@ -37,7 +37,7 @@ namespace Oblerio
             }
         }
 
-        private Player player;
+        private Rewired.Player player;
 
         private void Awake()
         {

@@ -1,0 +1,137 @@
+// The start of the game without Unity: makes one scene root object for each class named on the command
+// line (Class or Class.Field=value), runs the engine stand-in's frame loop and reads the player's
+// controls and the clock from standard input, one command a line:
+//   key <KeyCode> [1|0]   tap a key (or hold / release it)     axis <name> <value>   set an input axis
+//   button <name> [1|0]   tap a virtual button (or hold it)    click                 tap the left mouse button
+//   frames <n>            run n frames of 1/60 s               add <Class>           add a root object
+//   quit                  Application.Quit and stop
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+static class Program
+{
+    static readonly List<KeyValuePair<string, Action<bool>>> taps = new List<KeyValuePair<string, Action<bool>>>();
+
+    static int Main(string[] args)
+    {
+        var fields = args.Where(a => a.Contains('=')).ToList();
+        foreach (var name in args.Where(a => !a.Contains('=')))
+            Add(name, fields);
+        Engine.Step(1f / 60f);
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+                continue;
+            try
+            {
+                Run(words);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("host: " + line + ": " + e.Message);
+            }
+        }
+        return 0;
+    }
+
+    static void Run(string[] w)
+    {
+        switch (w[0])
+        {
+            case "frames":
+                for (int i = int.Parse(w[1]); i > 0 && !Engine.QuitRequested; i--)
+                    Frame();
+                break;
+            case "key":
+                Press(w, on => Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), on));
+                break;
+            case "button":
+                Press(w, on => Input.SetButton(w[1], on));
+                break;
+            case "click":
+                Press(new[] { "click", "" }, on => Input.SetMouseButton(0, on));
+                break;
+            case "axis":
+                Input.SetAxis(w[1], float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture));
+                break;
+            case "add":
+                Add(w[1], w.Skip(2).ToList());
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                Console.WriteLine("host: unknown command " + w[0]);
+                break;
+        }
+    }
+
+    // A tap holds the control for one frame and lets it go after it; "1" holds it, "0" lets it go.
+    static void Press(string[] w, Action<bool> set)
+    {
+        if (w.Length > 2)
+        {
+            set(w[2] == "1");
+            return;
+        }
+        set(true);
+        taps.Add(new KeyValuePair<string, Action<bool>>(w[1], set));
+    }
+
+    static void Frame()
+    {
+        Engine.Step(1f / 60f);
+        foreach (var tap in taps)
+            tap.Value(false);
+        taps.Clear();
+    }
+
+    static void Add(string name, List<string> assignments)
+    {
+        Type type = Resources.FindType(name);
+        var go = new GameObject(type.Name);
+        go.SetActive(false);
+        var component = go.AddComponent(type);
+        foreach (var a in assignments.Where(a => a.StartsWith(name + ".")))
+        {
+            string field = a.Substring(name.Length + 1, a.IndexOf('=') - name.Length - 1);
+            Resources.SetMember(component, field, Resources.Value(Resources.MemberType(type, field), a.Substring(a.IndexOf('=') + 1), go));
+        }
+        FillBlanks(component);
+        go.SetActive(true);
+    }
+
+    // Null inspector references are filled with blank placeholders: a child object for a component or
+    // object, a blank asset for art, empty lists and texts, as a scene would have them.
+    static void FillBlanks(Component component)
+    {
+        foreach (var f in UnityEngine.Object.Fields(component.GetType()).Where(UnityEngine.Object.IsSerialized))
+        {
+            if (f.GetValue(component) != null)
+                continue;
+            Type t = f.FieldType;
+            object blank = null;
+            if (t == typeof(string))
+                blank = "";
+            else if (t.IsArray)
+                blank = Array.CreateInstance(t.GetElementType(), 0);
+            else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                blank = Activator.CreateInstance(t);
+            else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                var child = new GameObject(f.Name);
+                child.transform.SetParent(component.transform, false);
+                blank = t == typeof(GameObject) ? child : t == typeof(Transform) ? child.transform : child.AddComponent(t);
+            }
+            else if (typeof(UnityEngine.Object).IsAssignableFrom(t) && !t.IsAbstract)
+                blank = Activator.CreateInstance(t, true);
+            if (blank != null)
+                f.SetValue(component, blank);
+        }
+    }
+}
