@@ -5,6 +5,7 @@
 //   button <name> [1|0]   tap a virtual button (or hold it)    click                 tap the left mouse button
 //   frames <n>            run n frames of 1/60 s               add <Class>           add a root object
 //   quit                  Application.Quit and stop
+// A name "A+B" makes one object holding both components, as a scene object holds several.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,8 +19,10 @@ static class Program
     static int Main(string[] args)
     {
         var fields = args.Where(a => a.Contains('=')).ToList();
-        foreach (var name in args.Where(a => !a.Contains('=')))
-            Add(name, fields);
+        // As a scene loads: every object is there (and found) before the first Awake runs.
+        var scene = args.Where(a => !a.Contains('=')).Select(name => Add(name, fields, false)).ToList();
+        scene.ForEach(go => go.active_self = true);
+        scene.ForEach(Engine.Activate);
         Engine.Step(1f / 60f);
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -57,7 +60,7 @@ static class Program
                 Press(new[] { "click", "" }, on => Input.SetMouseButton(0, on));
                 break;
             case "axis":
-                Input.SetAxis(w[1], float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture));
+                Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), float.Parse(w[w.Length - 1], System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "add":
                 Add(w[1], w.Skip(2).ToList());
@@ -91,19 +94,28 @@ static class Program
         taps.Clear();
     }
 
-    static void Add(string name, List<string> assignments)
+    static GameObject Add(string names, List<string> assignments, bool wake = true)
     {
-        Type type = Resources.FindType(name);
-        var go = new GameObject(type.Name);
-        go.SetActive(false);
-        var component = go.AddComponent(type);
-        foreach (var a in assignments.Where(a => a.StartsWith(name + ".")))
+        GameObject go = null;
+        foreach (var name in names.Split('+'))
         {
-            string field = a.Substring(name.Length + 1, a.IndexOf('=') - name.Length - 1);
-            Resources.SetMember(component, field, Resources.Value(Resources.MemberType(type, field), a.Substring(a.IndexOf('=') + 1), go));
+            Type type = Resources.FindType(name);
+            if (go == null)
+            {
+                go = new GameObject(type.Name);
+                go.SetActive(false);
+            }
+            var component = go.GetComponent(type) ?? go.AddComponent(type);
+            foreach (var a in assignments.Where(a => a.StartsWith(name + ".")))
+            {
+                string field = a.Substring(name.Length + 1, a.IndexOf('=') - name.Length - 1);
+                Resources.SetMember(component, field, Resources.Value(Resources.MemberType(type, field), a.Substring(a.IndexOf('=') + 1), go));
+            }
+            FillBlanks(component);
         }
-        FillBlanks(component);
-        go.SetActive(true);
+        if (wake)
+            go.SetActive(true);
+        return go;
     }
 
     // Null inspector references are filled with blank placeholders: a child object for a component or
@@ -122,7 +134,9 @@ static class Program
                 blank = Array.CreateInstance(t.GetElementType(), 0);
             else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
                 blank = Activator.CreateInstance(t);
-            else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            else if (f.IsDefined(typeof(HideInInspector), true))
+                continue;
+            else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
             {
                 var child = new GameObject(f.Name);
                 child.transform.SetParent(component.transform, false);

@@ -7,6 +7,7 @@ namespace Oblerio
 	{
 		void Start()
 		{
+			Activate(FindObjectOfType<BreakThrough01GameSession>().MissionLevel);
 		}
 	} // class BreakThrough01RoomEnemies
 } // namespace Oblerio

@@ -28,7 +28,7 @@ namespace Oblerio
 			float dist = 0f;
 			RaycastHit hit;
 			float cast = MaxCastDistance;
-			bool casted = Physics.Raycast(transform.position, transform.forward * cast, out hit);
+			bool casted = Physics.Raycast(transform.position, transform.forward, out hit, cast);
 			if (casted == true)
 			{
 				cast = hit.distance;

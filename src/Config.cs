@@ -48,16 +48,33 @@ namespace Oblerio
             StartCoroutine(Load());
         }
 
+        // Local sources first (the first that has the version wins), then the online one refreshes
+        // them; a failed download tries again in 5 seconds.
         IEnumerator Load()
         {
             if (load_retry_count > 0)
             {
                 load_retry_count--;
-                if (!LoadFromPlayerPrefs())
+                bool loaded = false;
+                foreach (var source in ConfigSources)
                 {
-                    LoadFromResources();
+                    bool online = source is OnlineConfigSource, done = false;
+                    if (loaded && !online)
+                        continue;
+                    source.Load(success => { loaded = success; done = true; });
+                    while (!done)
+                        yield return null;
+                    if (loaded)
+                    {
+                        Data = source.Data;
+                        Ready = true;
+                    }
+                    else if (online)
+                    {
+                        yield return new WaitForSeconds(5);
+                        StartCoroutine(Load());
+                    }
                 }
-                yield return LoadFromOnline();
             }
         }
 

@@ -5,5 +5,6 @@ namespace Oblerio
 {
     public class Coop1GameSession : CoopGameSession
     {
+        public override GameMode Mode { get { return GameMode.CoopGame1; } }
     }
 }

@@ -5,6 +5,7 @@ namespace Oblerio
 {
     public class CoopGameSession : MultiplayerGameSession
     {
+        public override GameMode Mode { get { return GameMode.CoopLobby1; } }
 
         protected override void Start()
         {

@@ -1,6 +1,5 @@
 /*
- * An EnemySpawner inside a DominateRoom (the room lists them); it spawns its enemy when the level
- * starts, as nothing else activates it.
+ * An EnemySpawner inside a DominateRoom; the room lists them.
  */
 using UnityEngine;
 
@@ -9,9 +8,6 @@ namespace Oblerio
 {
 	public class DominateEnemySpawner : EnemySpawner
 	{
-		void Start()
-		{
-			Activate();
-		}
+
 	} // class DominateEnemySpawner
 } // namespace Oblerio

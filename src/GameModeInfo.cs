@@ -35,6 +35,12 @@ namespace Oblerio {
 					Title = "Capture The Flag 02",
 					Title2 = "Capture\nThe Flag 02"
 				});
+			All.Add (GameMode.CoopGame1, new GameModeInfo () {
+					Mode = GameMode.CoopGame1,
+					Scene = "CoopGame01",
+					Title = "Coop Game 01",
+					Title2 = "Coop\nGame 01"
+				});
 		}
 	}
 }

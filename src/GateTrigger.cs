@@ -41,8 +41,8 @@ namespace Oblerio
 			{
 				curDistance += Speed * GameTime.Delta;
 
-				LeftGate.localPosition += new Vector3(Speed, 0, 0);
-				RightGate.localPosition += new Vector3(-Speed, 0, 0);
+				LeftGate.localPosition += new Vector3(Speed * GameTime.Delta, 0, 0);
+				RightGate.localPosition += new Vector3(-Speed * GameTime.Delta, 0, 0);
 				
 				yield return null;
 			}
@@ -54,8 +54,8 @@ namespace Oblerio
 			{
 				curDistance -= Speed * GameTime.Delta;
 
-				LeftGate.localPosition += new Vector3(-Speed, 0, 0);
-				RightGate.localPosition += new Vector3(Speed, 0, 0);
+				LeftGate.localPosition += new Vector3(-Speed * GameTime.Delta, 0, 0);
+				RightGate.localPosition += new Vector3(Speed * GameTime.Delta, 0, 0);
 
 				yield return null;
 			}

@@ -27,7 +27,6 @@ namespace Oblerio
         protected override void Awake()
         {
             base.Awake();
-            PlayerBodySpawn.OnLocalPlayerSpawn(OnPlayerBodySpawn);
             CameraSpawn.OnCameraSpawn(OnCameraSpawn);
         }
 

@@ -19,16 +19,20 @@ namespace Oblerio
         private void Awake()
         {
             LinkedWorldGameSession session = FindObjectOfType<LinkedWorldGameSession>();
+            LinkedWorldGameSession1 session1 = FindObjectOfType<LinkedWorldGameSession1>();
             // A room scene loaded on its own has no session, so the LinkedWorld scene is loaded
             // instead and this room does not register.
-            if (session == null)
+            if (session == null && session1 == null)
             {
                 SceneManager.LoadScene("LinkedWorld");
                 return;
             }
 
             InitDoors();
-            session.RoomLoaded(this);
+            if (session != null)
+                session.RoomLoaded(this);
+            else
+                session1.RoomLoaded(this);
         }
 
         private void InitDoors()

@@ -126,6 +126,7 @@ namespace Oblerio
                 }
                 
                 input.vector = Vector2.Lerp(input.vector, input.vector_raw, 0.5f );
+                input.run = run_action.IsPressed;
 
                 input.forward = root.Camera.Direction.forward;
                 input.right = root.Camera.Direction.right;

@@ -92,6 +92,8 @@ namespace Oblerio
 
         void ResetText ()
         {
+            RedText.text = "00";
+            BlueText.text = "00";
         }
     }
 }

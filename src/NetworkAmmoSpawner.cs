@@ -16,7 +16,7 @@ namespace Oblerio {
         }
 
         private void AddAmmo () {
-            int add_count = AmmoCount - local_player.Shoot.AmmoCount;
+            int add_count = AmmoCount;
             local_player.Shoot.AddAmmo(add_count);
             HudLogCanvas.Write("AMMO: +" + add_count, 2f);
         }

@@ -22,10 +22,14 @@ namespace Oblerio
             client = GetComponent<NetworkPlayerClient>();
         }
 
+        public float MoveSpeed = 5;
+
+        // Like NetworkPlayer1's: the input is cleaned and clamped, then moves the player on x/z.
         [Command]
         public void CmdMove(Vector2 input)
         {
-
+            input = NaNSafe.Vector2(input);
+            transform.position += new Vector3(Mathf.Clamp(input.x, -1f, 1f), 0, Mathf.Clamp(input.y, -1f, 1f)) * MoveSpeed * Time.deltaTime;
         }
     }
 }

@@ -128,6 +128,7 @@ namespace Oblerio
 
         protected void reset_pause_cam ()
         {
+            VRTools.Recenter();
         }
 
         protected void StateChanged ()

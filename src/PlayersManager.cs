@@ -183,6 +183,9 @@ namespace Oblerio
 			move.IsGrounded = grounded;
 			
 			remote_player.PlayerBody = move.net;
+			RemotePlayer remote = prefab.GetComponent<RemotePlayer>();
+			remote.PlayerInfo = remote_player;
+			remote.NameText.text = username;
 			
 			if ( TeamBased ) 
 			{

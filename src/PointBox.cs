@@ -75,6 +75,7 @@ namespace Oblerio {
             pickup.OnPickuped -= OnPointPickuped;
             pickup.GetComponent<TriggerProxy>().OnTrigger -= OnPointTrigger;
             pickup.Release();
+            this.pickup = null;
             if (OnPickuped != null) OnPickuped(this, pickup);
         }
 

@@ -272,6 +272,7 @@ namespace Oblerio
 			}
 			else
 			{
+				Instance.state = MenuState.NotSupported;
 				Instance.BillingSupported.gameObject.SetActive(false);
 				Instance.BillingNotSupported.gameObject.SetActive(true);
 			}

@@ -15,8 +15,6 @@ namespace Oblerio
 			{
 				Application.LoadLevel(1);
 			}
-
-			Instantiate(gameObject, transform.position, Quaternion.identity);
 		}
 	}
 }

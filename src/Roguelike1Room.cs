@@ -16,9 +16,9 @@ namespace Oblerio {
 		public List<EnemyType> EnemyTypes;
 
 		void Awake () {
-			FindObjectOfType<Roguelike1GameSession>().AddRoom(this);
 			InitDoors();
 			InitSpawnPoints();
+			FindObjectOfType<Roguelike1GameSession>().AddRoom(this);
 		}
 
 		void InitSpawnPoints () {

@@ -12,6 +12,8 @@ public class SecondScreenGameSession : CaptureTheFlagGameSession
 
 	private Dictionary<string, SecondScreenPlatform> platforms = new Dictionary<string, SecondScreenPlatform>();
 
+	public override GameMode Mode { get { return GameMode.SecondScreen1; } }
+
 
 
 	protected override void Start()

@@ -1,10 +1,9 @@
 /*
  * A visibility zone made of the object's trigger colliders. The section the player stands in and
  * its near Sections show their Renderers, Members and Canvases; every other section hides its own.
- * Entering a section's trigger makes it the current one; Refresh finds the current section again
- * from the player's position (e.g. after a respawn moves the player). The lists are normally baked
- * by SectionTools.CalcSections; when a section starts with no Members list it runs that itself.
- * AutoUpdateNearSesions lets CalcSections replace Sections with the overlapping sections.
+ * Entering a section's trigger shows it; Refresh shows the section holding the player (e.g. after a
+ * respawn moves the player). The lists are baked by SectionTools.CalcSections, and
+ * AutoUpdateNearSesions lets it replace Sections with the overlapping sections.
  */
 using System;
 using UnityEngine;
@@ -14,30 +13,18 @@ namespace Oblerio
 	public class Section : MonoBehaviour
 	{
 		public Renderer[] Renderers;
-		public Section[] Sections = new Section[0];
+		public Section[] Sections;
 		public SectionMember[] Members;
 		public Canvas[] Canvases;
 		public bool AutoUpdateNearSesions = true;
 
-		private static Section current;
-
-		void Start()
-		{
-			if (Members == null)
-				SectionTools.CalcSections();
-			Refresh();
-		}
-
 		void OnTriggerEnter(Collider other)
 		{
-			if (other.CompareTag("Player") && current != this)
+			if (other.CompareTag("Player"))
 				show();
 		}
 
-		/// <summary>
-		/// Makes the section holding the player current and shows it; with the player in no
-		/// section, or no player, nothing changes.
-		/// </summary>
+		// With the player in no section, or no player, nothing changes.
 		public static void Refresh()
 		{
 			var player = GameObject.FindGameObjectWithTag("Player");
@@ -58,7 +45,6 @@ namespace Oblerio
 
 		void show()
 		{
-			current = this;
 			var sections = FindObjectsOfType<Section>();
 			// Hiding comes first, so an object listed by a hidden and a shown section stays shown.
 			foreach (var sec in sections)

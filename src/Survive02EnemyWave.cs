@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Oblerio
@@ -44,7 +45,8 @@ namespace Oblerio
 
         public Survive02EnemyWave AddTurret(EnemyType type, int count)
         {
-            count_to_kill += count;
+            // At most 4 turrets spawn (one a turret point), so only those count as kills.
+            count_to_kill += Mathf.Clamp(4 - TurretTypes.Sum(t => t.Count), 0, count);
             TurretTypes.Add(new EnemyDesc() { Type = type, Count = count });
             return this;
         }

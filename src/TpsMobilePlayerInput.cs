@@ -42,6 +42,7 @@ namespace Oblerio
                 InputControlType.Action2, InputControlType.Action4);
             AddAction("Action", new Mouse[] { Mouse.RightButton }, null, null,
                 InputControlType.Action2);
+            AddAction("Exit", null, new KeyCode[] { KeyCode.Escape }, null);
 
             AddAxis("MoveHorizontal", "Horizontal");
             AddAxis("MoveVertical", "Vertical");

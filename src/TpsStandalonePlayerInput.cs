@@ -44,9 +44,12 @@ namespace Oblerio
             // Must come first, because each PlayerAction captures this reference when it is
             // created.
             player = ReInput.players.GetPlayer(0);
+            // Kept across scene loads, as Rewired's input manager keeps itself.
+            DontDestroyOnLoad(gameObject);
 
             AddAction("Jump", "Jump");
             AddAction("Dodge", "Dodge");
+            AddAction("Run", "Run");
             AddAction("Shoot", "Shoot");
             AddAction("Shield", "Shield");
             // The game's SwitchWeapon name maps to the Rewired action called Weapon.
@@ -56,6 +59,7 @@ namespace Oblerio
             AddAction("Back", "Back");
             AddAction("Action", "Action");
             AddAction("Screenshot", "Screenshot");
+            AddAction("Exit", "Exit");
 
             // Axes are registered as actions too, and callers read them through Value.
             AddAction("MoveHorizontal", "MoveHorizontal");

@@ -434,7 +434,7 @@ namespace Oblerio
             LazerSight.GetComponent<PoolItem>().Release();
         }
 
-        void OnDesable()
+        void OnDisable()
         {
             DotSight.gameObject.SetActive(false);
             LazerSight.gameObject.SetActive(false);

@@ -92,6 +92,7 @@ namespace UnityEngine
                     DestroyNow(go);
             Objects.Clear();
             destroys.Clear();
+            SceneManagement.SceneManager.Reset();
             Time.timeScale = 1f;
         }
 

@@ -114,6 +114,13 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(type))
                 return SwapTransform(type);
             var c = (Component)Activator.CreateInstance(type, true);
+            // Like Unity's serializer: a serialized array or field of a [Serializable] class is never null.
+            foreach (var f in Object.Fields(type))
+                if (Object.IsSerialized(f) && f.FieldType.IsArray && f.GetValue(c) == null)
+                    f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (Object.IsSerialized(f) && f.FieldType.IsClass && !f.FieldType.IsGenericType && f.FieldType != typeof(string)
+                    && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.GetValue(c) == null)
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
             c.gameObject = this;
             components.Add(c);
             if (registered && activeInHierarchy)

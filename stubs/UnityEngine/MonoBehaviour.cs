@@ -82,7 +82,7 @@ namespace UnityEngine
         // Runs the routine until it yields something that waits; returns when it waits or ends.
         internal void Step(bool end_phase)
         {
-            if (done || (end_of_frame && !end_phase) || (!end_phase && stepped_frame == Time.frameCount))
+            if (done || end_of_frame != end_phase || (!end_phase && stepped_frame == Time.frameCount))
                 return;
             if (waiting_for != null && !waiting_for.done)
                 return;

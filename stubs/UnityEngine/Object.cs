@@ -203,6 +203,10 @@ namespace UnityEngine
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
                 return false;
+            // A field of a class that Unity cannot serialize keeps its own initial value in a copy.
+            Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+            if (t.IsClass && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !t.IsGenericType && !t.IsDefined(typeof(SerializableAttribute), false))
+                return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.SceneManagement and the scene parts of UnityEngine.Application. Scenes are
 // not written: a loaded scene is empty. Loading (at the end of the frame) drops every object not marked
 // DontDestroyOnLoad, calls OnLevelWasLoaded on the rest and makes the scene active; an additive load
-// only adds the scene. Build indexes come from Resources/scenes.txt (one scene name a line, if present).
+// only adds the scene. Build indexes come from Resources/scenes.txt (one scene name a line, if present);
+// the first of them is the scene the game starts in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +30,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        static readonly List<string> loaded = new List<string> { "" };
+        static readonly List<string> loaded = new List<string> { BuildScenes.FirstOrDefault() ?? "" };
         static readonly List<KeyValuePair<string, LoadSceneMode>> pending = new List<KeyValuePair<string, LoadSceneMode>>();
         static string[] build_scenes;
 
@@ -69,6 +70,14 @@ namespace UnityEngine.SceneManagement
         public static bool UnloadScene(string name)
         {
             return loaded.Remove(name);
+        }
+
+        // Back to the scene the game starts in, with no load pending.
+        internal static void Reset()
+        {
+            pending.Clear();
+            loaded.Clear();
+            loaded.Add(BuildScenes.FirstOrDefault() ?? "");
         }
 
         internal static void LoadPending()
@@ -143,13 +152,14 @@ namespace UnityEngine
             File.WriteAllBytes(filename, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGNgAAAAAgABSK+kcQAAAABJRU5ErkJggg=="));
         }
 
-        // Sends OnApplicationQuit to the scene and tells the host to stop.
+        // Sends OnApplicationQuit to the scene, writes PlayerPrefs as Unity does on quit and tells the host to stop.
         public static void Quit()
         {
             Engine.QuitRequested = true;
             foreach (var go in Engine.Objects.ToArray())
                 if (!go.destroyed)
                     go.SendMessage("OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
+            PlayerPrefs.Save();
         }
     }
 }

@@ -10,6 +10,7 @@ namespace Oblerio.Tests
         [Fact]
         public void J02_Config_loads_the_version_entry_from_resources()
         {
+            Config.CunfigUrl = "http://127.0.0.1:1/x";
             Add<Config>();
             Frames(2);
 
