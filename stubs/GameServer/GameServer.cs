@@ -1,7 +1,8 @@
 // Stand-in for the game's match server (the client's side is in src/): a plain server speaking the project's
 // NetworkMessageType protocol over the engine stand-in's NetworkTransport on 127.0.0.1. It answers ClientInfo
-// with a client id, keeps rooms per game mode, tells the room who spawns and leaves, relays every other room
-// message to the room's other clients, reports players and rooms, and announces itself by broadcast to
+// with a client id, keeps rooms per game mode, tells the room who spawns and leaves, decides what the client
+// waits for (match results, pickups, flags, the coop lobby's start), relays every other room message to the
+// room's other clients, reports players and rooms, and announces itself by broadcast to
 // 127.0.0.1:NetworkConfig.ClientPort. Messages are [type byte][body]; room messages start with the sender
 // object's uid. Handlers holds the server's own answers by type; a type not there is relayed as it came.
 using System;

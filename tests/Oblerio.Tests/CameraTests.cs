@@ -9,7 +9,6 @@ namespace Oblerio.Tests
     {
         public CameraTests()
         {
-            PlayerInput.actions.Clear();
             Add<TpsStandalonePlayerInput>();
         }
 

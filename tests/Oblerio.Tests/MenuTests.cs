@@ -8,7 +8,6 @@ namespace Oblerio.Tests
     {
         public MenuTests()
         {
-            PlayerInput.actions.Clear();
             ForgetMapping();
         }
 

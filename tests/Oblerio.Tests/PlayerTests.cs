@@ -11,7 +11,6 @@ namespace Oblerio.Tests
 
         public PlayerTests()
         {
-            PlayerInput.actions.Clear();
             PlayerBodySpawn.Prefab = null;
             Input.SetAxis("MoveVertical", 0f);
         }

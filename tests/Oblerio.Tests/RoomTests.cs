@@ -12,7 +12,6 @@ namespace Oblerio.Tests
 
         public RoomTests()
         {
-            PlayerInput.actions.Clear();
             PlayerBodySpawn.Prefab = null;
         }
 

@@ -1,4 +1,4 @@
-// Test helper: a fresh scene for each test (objects, prefs, time scale) and the log it prints.
+// Test helper: a fresh scene for each test (objects, prefs, input actions, time scale) and the log it prints.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +16,7 @@ namespace Oblerio.Tests
         {
             Engine.Reset();
             PlayerPrefs.DeleteAll();
+            PlayerInput.actions.Clear();
             Application.logMessageReceived += OnLog;
         }
 
