@@ -135,6 +135,33 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J21_MissileStation01_launches_a_Missile01_that_flies_at_the_player_and_explodes_on_contact()
+        {
+            Add<PoolManager>();
+            var player = Player();
+            var go = new GameObject("MissileStation01");
+            go.SetActive(false);
+            go.transform.position = new Vector3(0f, 0f, 30f);
+            var station = go.AddComponent<MissileStation01>();
+            station.Head = Child<Rigidbody>(go, "Head").transform;
+            station.Pipes = new[] { Child<MissileStation01Pipe>(station.Head.gameObject, "Pipe") };
+            station.LaunchPoints = new[] { Child<Transform>(station.Pipes[0].gameObject, "Launch") };
+            station.LaunchPoints[0].localPosition = Vector3.up * 3f;
+            station.LaunchPoints[0].rotation = Quaternion.LookRotation(Vector3.up);
+            station.ShootInterval = station.ShootSpeed = station.ReloadSpeed = 1f;
+            go.SetActive(true);
+            station.Activate();
+            Frames(120);
+            var missile = UnityEngine.Object.FindObjectOfType<Missile>();
+            Assert.Equal("Missile01", missile.name);
+            Vector3 last = missile.transform.position;
+            for (int i = 0; i < 600 && missile; i++, Frames(1))
+                last = missile.transform.position;
+            Assert.False(missile);
+            Assert.InRange(Vector3.Distance(last, player.EnemyTarget.position), 0f, 1.5f);
+        }
+
+        [Fact]
         public void J22_KillComboCounter_shows_quick_kills_and_slows_time_from_the_third()
         {
             Add<PoolManager>();

@@ -241,13 +241,13 @@ namespace Oblerio.Tests
             Child(room.transform, "Spawn", Vector3.left * 5).AddComponent<Roguelike1EnemySpawnPoint>();
             Child(room.transform, "Spawn", Vector3.right * 5).AddComponent<Roguelike1EnemySpawnPoint>();
             room.RoomType = (Roguelike1RoomType)(n - 1);
-            room.PickupPoints = new[] { room.transform };
+            room.PickupPoints = new[] { -6, -2, 2, 6 }.Select(x => Child(room.transform, "Reward", new Vector3(x, 0, -10)).transform).ToArray();
             room.EnemyTypes = new List<EnemyType>();
             room.gameObject.SetActive(true);
         }
 
         [Fact]
-        public void J27_Roguelike1_loads_13_rooms_and_each_exit_leads_to_a_wave_in_a_room_of_the_level()
+        public void J27_Roguelike1_loads_13_rooms_and_each_exit_leads_to_a_wave_and_a_reward_in_a_room_of_the_level()
         {
             var session = Mission<Roguelike1GameSession>("Roguelike01");
             session.EnemyWaves = session.gameObject.AddComponent<Roguelike1EnemyWaves>();
@@ -265,8 +265,12 @@ namespace Oblerio.Tests
             }
             Assert.Equal("Room1", session.CurrentRoom.name);
             Assert.Single(Object.FindObjectsOfType<Roguelike1Room>());
+            Frames(120);
+            Assert.Equal(4, Object.FindObjectsOfType<WeaponPickup>().Length); // the start room's weapons
 
             var rooms = new List<string>();
+            var w = session.Player.GetComponent<WeaponManagerLocal>();
+            string State() => $"{session.LifeCount} {w.Slots.Count} {w.CurrentSlot.Weapon.name} {w.AmmoCount} {session.Player.Health.HealthAmount}";
             for (int k = 0; k < 9 && session.SessionLevel == 1; k++)
             {
                 Walk(session.Player, session.CurrentRoom.Doors[Roguelike1Door.DoorDirection.Front].ExitTrigger.transform.position);
@@ -276,10 +280,19 @@ namespace Oblerio.Tests
                 KillEnemies();
                 Frames(180);
                 Assert.All(session.CurrentRoom.Doors.Values, d => Assert.True(d.ExitTrigger.enabled));
+                // The room's reward: four pickups pooled; the player takes one (not the weapon held) and the rest go.
+                var rewards = Object.FindObjectsOfType<BasePickup>();
+                Assert.Equal(4, rewards.Select(p => p.name).Distinct().Count());
+                var state = State();
+                Walk(session.Player, rewards.First(p => (p as WeaponPickup)?.WeaponType != w.CurrentSlot.Weapon.WeaponType).transform.position);
+                Frames(10);
+                Assert.NotEqual(state, State());
+                Assert.DoesNotContain(rewards, p => p.IsActive);
             }
             Assert.Equal(2, session.SessionLevel);
             Assert.All(rooms, r => Assert.Contains(r, new[] { "Room1", "Room5", "Room8" }));
             Assert.Equal("LEVEL UP \n1/7", canvas.LevelText.text);
+            Assert.DoesNotContain(Log, l => l.Contains("Exception") || l.Contains("ContainsKey"));
         }
 
         [Fact]
