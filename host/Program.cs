@@ -1,9 +1,10 @@
 // The start of the game without Unity: makes one scene root object for each class named on the command
-// line (Class or Class.Field=value), runs the engine stand-in's frame loop and reads the player's
-// controls and the clock from standard input, one command a line:
+// line (Class or Class.Field=value; Class.Field=value of a class that is no scene object sets a static
+// field), runs the engine stand-in's frame loop and reads the player's controls and the clock from
+// standard input, one command a line:
 //   key <KeyCode> [1|0]   tap a key (or hold / release it)     axis <name> <value>   set an input axis
 //   button <name> [1|0]   tap a virtual button (or hold it)    click                 tap the left mouse button
-//   frames <n>            run n frames of 1/60 s               add <Class>           add a root object
+//   frames <n>            run n frames of 1/60 s (real time)  add <Class>           add a root object
 //   quit                  Application.Quit and stop
 // A name "A+B" makes one object holding both components, as a scene object holds several.
 using System;
@@ -15,10 +16,17 @@ using UnityEngine;
 static class Program
 {
     static readonly List<KeyValuePair<string, Action<bool>>> taps = new List<KeyValuePair<string, Action<bool>>>();
+    static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 
     static int Main(string[] args)
     {
         var fields = args.Where(a => a.Contains('=')).ToList();
+        foreach (var a in fields.Where(a => !args.Any(n => !n.Contains('=') && n.Split('+').Any(c => a.StartsWith(c + ".")))))
+        {
+            string name = a.Remove(a.LastIndexOf('.', a.IndexOf('='))), field = a.Substring(name.Length + 1, a.IndexOf('=') - name.Length - 1);
+            FieldInfo f = Resources.FindType(name).GetField(field);
+            f.SetValue(null, Resources.Value(f.FieldType, a.Substring(a.IndexOf('=') + 1), null));
+        }
         // As a scene loads: every object is there (and found) before the first Awake runs.
         var scene = args.Where(a => !a.Contains('=')).Select(name => Add(name, fields, false)).ToList();
         scene.ForEach(go => go.active_self = true);
@@ -86,8 +94,11 @@ static class Program
         taps.Add(new KeyValuePair<string, Action<bool>>(w[1], set));
     }
 
+    // Frames run in real time, as on a device, so that network and web answers arrive between them.
     static void Frame()
     {
+        System.Threading.Thread.Sleep(Math.Max(0, 1000 / 60 - (int)clock.ElapsedMilliseconds));
+        clock.Restart();
         Engine.Step(1f / 60f);
         foreach (var tap in taps)
             tap.Value(false);

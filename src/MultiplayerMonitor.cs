@@ -2,9 +2,10 @@
  * Keeps what the match server reports about multiplayer while the client is in any other scene.
  * Connection hands its message table to Listen. OnlinePlayersCount carries the number of players
  * in multiplayer (an int). ActiveRooms carries the rooms being played: a count, then for each
- * room its id (an int) and game mode (a byte); the first is the one to join. IsReady turns true
+ * room its id (an int) and game mode (a byte). IsReady turns true
  * with the first room list, every message raises OnActiveRoomsUpdate, and a disconnect forgets
- * everything. JumpToMultiplayer joins the first active room by loading its mode's scene.
+ * everything. JumpToMultiplayer joins the first active room of a mode GameModeInfo knows by loading
+ * its mode's scene.
  */
 using System;
 using System.Collections.Generic;
@@ -65,17 +66,18 @@ namespace Oblerio
         }
 
         /// <summary>
-        /// source names the caller for analytics. With no active room known it only logs.
+        /// source names the caller for analytics. With no active room of a known mode it only logs.
         /// </summary>
         public static void JumpToMultiplayer(string source)
         {
-            if (rooms.Count == 0)
+            int index = rooms.FindIndex(r => GameModeInfo.All.ContainsKey(r.Value));
+            if (index < 0)
             {
                 Debug.Log("[MultiplayerMonitor] no active room: " + source);
                 return;
             }
 
-            var room = rooms[0];
+            var room = rooms[index];
             AnalyticsApi.LogEvent(source, "multiplayer.jump", "room", room.Key.ToString(), "mode", room.Value.ToString());
 
             // PlayersManager sends this room id when it joins, so the server puts the player there.

@@ -5,6 +5,7 @@
 // room's other clients, reports players and rooms, and announces itself by broadcast to
 // 127.0.0.1:NetworkConfig.ClientPort. Messages are [type byte][body]; room messages start with the sender
 // object's uid. Handlers holds the server's own answers by type; a type not there is relayed as it came.
+// Command takes the tournament operator's lines (the match start, added time and stop, the room list).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -429,6 +430,35 @@ namespace Oblerio
                     Send(c, Reliable, count_data);
                     Send(c, Reliable, rooms_data);
                 }
+        }
+
+        static readonly Dictionary<string, NetworkMessageType> Matches = new Dictionary<string, NetworkMessageType>
+        {
+            ["start"] = NetworkMessageType.StartMatch, ["time"] = NetworkMessageType.AddMatchTime, ["stop"] = NetworkMessageType.StopMatch
+        };
+
+        // "rooms": each room's id, mode and client ids. "start|time|stop <room id> <seconds>": StartMatch, AddMatchTime
+        // or StopMatch [uid][seconds] to every client of the room, as the tournament's operator sends them.
+        public void Command(string line)
+        {
+            var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            Room room = null;
+            if (words.Length == 1 && words[0] == "rooms")
+            {
+                Debug.Log("Rooms: " + Rooms.Count);
+                foreach (var r in Rooms)
+                    Debug.Log("Room " + r.ID + " " + r.Mode + ": " + string.Join(" ", r.Clients.Select(c => c.ID)));
+            }
+            else if (words.Length == 3 && Matches.TryGetValue(words[0], out var type) && int.TryParse(words[1], out int id)
+                && (room = Rooms.Find(r => r.ID == id)) != null && float.TryParse(words[2], out float seconds))
+            {
+                var w = Writer(type, (int)RoomObjectID.GameSession);
+                w.Write(seconds);
+                SendRoom(room, w.Release());
+                Debug.Log(type + ": room " + id + " " + seconds);
+            }
+            else
+                Debug.Log("Commands: rooms | start|time|stop <room id> <seconds>");
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the game's web API on 127.0.0.1 (config download, analytics POSTs), for runs from the host:
-// GET .../config/client.json answers with the config file given, any other request is printed and answered {}.
+// GET /api/1/config/client.json answers with the config file given, POST /api/1/analytics/events takes an
+// event; each request is printed with its status, and any other is answered 404.
 //   dotnet run --project stubs/WebApi -- [port (8089)] [config file (Resources/config.json)]
 using System;
 using System.IO;
@@ -19,9 +20,12 @@ static class Program
         {
             var c = listener.GetContext();
             string body = new StreamReader(c.Request.InputStream).ReadToEnd();
-            Console.WriteLine(c.Request.HttpMethod + " " + c.Request.Url.PathAndQuery + " " + WebUtility.UrlDecode(body));
+            string request = c.Request.HttpMethod + " " + c.Request.Url.AbsolutePath;
+            if (request != "GET /api/1/config/client.json" && request != "POST /api/1/analytics/events")
+                c.Response.StatusCode = 404;
+            Console.WriteLine(c.Response.StatusCode + " " + c.Request.HttpMethod + " " + c.Request.Url.PathAndQuery + " " + WebUtility.UrlDecode(body));
             using (var w = new StreamWriter(c.Response.OutputStream))
-                w.Write(c.Request.Url.AbsolutePath.EndsWith("/config/client.json") ? File.ReadAllText(config) : "{}");
+                w.Write(request == "GET /api/1/config/client.json" ? File.ReadAllText(config) : "");
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Oblerio.Tests
         // The server, the second client's socket and the scene's frames, until done (in real time, for UDP).
         void Run(Func<bool> done)
         {
-            for (int i = 0; i < 600 && !done(); i++)
+            for (int i = 0; i < 2000 && !done(); i++)
             {
                 server.Update();
                 peer?.Update();
@@ -118,6 +118,26 @@ namespace Oblerio.Tests
             Run(() => connection.IsConnected);
             Assert.Equal(id, connection.ClientID);
             Assert.Equal(id, server.Clients.Values.Single().ID);
+        }
+
+        // A killed server sends nothing: the client times out (error 6) and reconnects to the next server on the port.
+        [Fact]
+        public void J36_Connection_hears_a_killed_server_time_out_and_reconnects_to_a_new_one()
+        {
+            var killed = System.Diagnostics.Process.Start("dotnet", typeof(GameServer).Assembly.Location + " " + Port);
+            Put<ClientManagerSpawner>();
+            Load();
+            var connection = UnityEngine.Object.FindObjectOfType<Connection>();
+            Run(() => connection.IsConnected);
+            killed.Kill();
+            Assert.True(connection.IsConnected);
+            long start = Environment.TickCount64;
+            Run(() => !connection.IsConnected);
+            Assert.InRange(Environment.TickCount64 - start, 1000, 3000);
+            Assert.Contains("DisconnectEvent: 6", Log);
+            server.Start(Port);
+            Run(() => connection.IsConnected);
+            Assert.Single(server.Clients);
         }
 
         [Fact]

@@ -209,17 +209,19 @@ namespace Oblerio.Tests
             Assert.False(wait.BlueTeamMessageBox.activeSelf || wait.SpecTeamMessageBox.activeSelf);
             Assert.Null(players.LocalPlayer);
 
-            Peer(GameMode.CaptureTheFlag1);
+            var (b, room) = Peer(GameMode.CaptureTheFlag1);
+            server.Command("rooms");
+            Assert.Equal("Room " + room + " CaptureTheFlag1: " + players.Manager.Connection.ClientID + " " + b, Log.Last());
             var hud = Object.FindObjectOfType<MatchStandardHudCanvas>();
-            Send(NetworkMessageType.StartMatch, 1, 90f);
+            server.Command("start " + room + " 90");
             Run(() => hud.TimeText.text == "1:28");
             Assert.False(wait.canvas.enabled);
             Assert.Equal(RoomObjectID.Team1, players.LocalPlayer.Team.TeamID);
             var spawned = Next(NetworkMessageType.PlayerSpawn);
             Assert.Equal(new[] { 1, players.LocalPlayer.net.UID }, new[] { spawned.ReadInt32(), spawned.ReadInt32() });
-            Send(NetworkMessageType.AddMatchTime, 1, 30f);
+            server.Command("time " + room + " 30");
             Run(() => hud.TimeText.text == "0:30");
-            Send(NetworkMessageType.StopMatch, 1, 0f);
+            server.Command("stop " + room + " 0");
             Run(() => hud.TimeText.text == "0:00");
             Frames(120);
             Assert.Equal("0:00", hud.TimeText.text);
@@ -271,6 +273,8 @@ namespace Oblerio.Tests
             Assert.False(invite.Canvas.enabled || pause.CountText.enabled);
             Assert.Equal("0 online", pause.CountText.text);
 
+            // The first room's mode has no scene to load (GameModeInfo has no entry), so the click joins the next.
+            server.Rooms.Add(new GameServer.Room { ID = 50, Mode = GameMode.TeamDeathMatch1 });
             var (b, room) = Peer(GameMode.DeathMatch1);
             Run(() => invite.Canvas.enabled);
             Assert.Equal("Players online:1", invite.Text.text);

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Networking's low-level NetworkTransport and its config types: each host is a
 // real UDP socket on loopback; connect is a small handshake, data keeps loopback UDP's order, disconnect
 // is reported on both sides and LAN discovery sends to 127.0.0.1 only. Events are read by polling
-// ReceiveFromHost, which also drives the connect retries and the discovery resends.
+// ReceiveFromHost, which also drives the connect retries and the discovery resends. Connected peers ping
+// each other every PingInterval ms on the host's own thread; one silent for DisconnectTimeout ms (UNET's
+// ConnectionConfig defaults, which the callers keep) is disconnected with a Timeout error.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -68,8 +70,8 @@ namespace UnityEngine.Networking
     public static class NetworkTransport
     {
         // Packet kinds, the first byte of each datagram.
-        const byte ConnectPacket = 1, AcceptPacket = 2, DataPacket = 3, DisconnectPacket = 4, BroadcastPacket = 5;
-        const int ConnectRetryMs = 500;
+        const byte ConnectPacket = 1, AcceptPacket = 2, DataPacket = 3, DisconnectPacket = 4, BroadcastPacket = 5, PingPacket = 6;
+        const int ConnectRetryMs = 500, PingInterval = 500, DisconnectTimeout = 2000;
         const int MaxMessageSize = 65000;
 
         class Connection
@@ -78,7 +80,7 @@ namespace UnityEngine.Networking
             public int Token;
             public bool Connected;
             public int Tries;
-            public long NextTry;
+            public long NextTry, LastHeard, NextPing;
         }
 
         record struct Datagram(long Due, IPEndPoint From, byte[] Data);
@@ -190,42 +192,69 @@ namespace UnityEngine.Networking
             }
         }
 
-        // Drains the socket so that the kernel buffer never overflows between polls.
+        // Drains the socket so that the kernel buffer never overflows between polls, and wakes at least every
+        // PingInterval / 5 ms for the keep-alive.
         static void Listen(Host host)
         {
             byte[] buffer = new byte[65536];
             System.Random delay = new System.Random();
             long lastDue = 0;
+            host.Socket.ReceiveTimeout = PingInterval / 5;
             while (true)
             {
                 EndPoint from = new IPEndPoint(IPAddress.Any, 0);
-                int size;
+                int size = -1;
                 try
                 {
                     size = host.Socket.ReceiveFrom(buffer, ref from);
                 }
-                catch (SocketException e) when (e.SocketErrorCode == SocketError.ConnectionReset)
+                catch (SocketException e) when (e.SocketErrorCode == SocketError.ConnectionReset || e.SocketErrorCode == SocketError.TimedOut)
                 {
-                    continue;
                 }
                 catch (Exception)
                 {
                     return;
                 }
-                long due = 0;
-                if (host.SimMax > 0)
-                {
-                    due = lastDue = Math.Max(lastDue, Now + delay.Next(host.SimMin, host.SimMax + 1));
-                }
-                // Handshakes complete here even while the owner is not polling, as on Unity's own thread.
+                // Handshakes and keep-alive run here even while the owner is not polling, as on Unity's own thread.
                 lock (hosts)
                 {
                     if (!hosts.ContainsValue(host))
                     {
                         return;
                     }
-                    host.Incoming.Enqueue(new Datagram(due, (IPEndPoint)from, buffer.AsSpan(0, size).ToArray()));
+                    if (size >= 0)
+                    {
+                        long due = 0;
+                        if (host.SimMax > 0)
+                        {
+                            due = lastDue = Math.Max(lastDue, Now + delay.Next(host.SimMin, host.SimMax + 1));
+                        }
+                        host.Incoming.Enqueue(new Datagram(due, (IPEndPoint)from, buffer.AsSpan(0, size).ToArray()));
+                    }
                     Deliver(host, Now);
+                    KeepAlive(host, Now);
+                }
+            }
+        }
+
+        static void KeepAlive(Host host, long now)
+        {
+            foreach (KeyValuePair<int, Connection> pair in new List<KeyValuePair<int, Connection>>(host.Connections))
+            {
+                Connection connection = pair.Value;
+                if (!connection.Connected)
+                {
+                    continue;
+                }
+                if (now - connection.LastHeard > DisconnectTimeout)
+                {
+                    host.Connections.Remove(pair.Key);
+                    host.Events.Enqueue(new NetEvent(NetworkEventType.DisconnectEvent, pair.Key, 0, null, NetworkError.Timeout));
+                }
+                else if (now >= connection.NextPing)
+                {
+                    connection.NextPing = now + PingInterval;
+                    SendRaw(host, connection.EndPoint, new byte[] { PingPacket });
                 }
             }
         }
@@ -442,6 +471,10 @@ namespace UnityEngine.Networking
             }
             int id = Find(host, from);
             Connection connection = id == 0 ? null : host.Connections[id];
+            if (connection != null)
+            {
+                connection.LastHeard = Now;
+            }
             switch (data[0])
             {
                 case ConnectPacket:
@@ -467,7 +500,7 @@ namespace UnityEngine.Networking
                             return;
                         }
                         id = FreeId(host);
-                        connection = host.Connections[id] = new Connection { EndPoint = from, Token = token };
+                        connection = host.Connections[id] = new Connection { EndPoint = from, Token = token, LastHeard = Now };
                     }
                     if (!connection.Connected)
                     {
