@@ -3,8 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
@@ -14,73 +12,27 @@ using Object = UnityEngine.Object;
 
 namespace Oblerio.Tests
 {
-    public class MatchTests : Scene, IDisposable
+    public class MatchTests : ServerScene
     {
-        const int Port = 17797;
-        readonly GameServer server = new GameServer { WinScore = 1, Delay = 100 };
-        readonly List<GameObject> scene = new List<GameObject>();
-        readonly List<(Msg, NetworkReader)> got = new List<(Msg, NetworkReader)>();
-        NetworkSocket peer;
-        NetworkConnection to_server;
         PlayersManager players;
 
-        // A fresh client (state, input table); it listens for broadcasts on a port of its own.
         public MatchTests()
         {
-            ClientManager.State = new ClientManager.ClientState();
-            NetworkConfig.ClientPort = 17798;
-            Config.Data = (JSONClass)JSON.Parse("{\"multiplayer\":{\"server_ip\":\"127.0.0.1\",\"server_port\":" + Port + "}}");
+            server.WinScore = 1;
+            server.Delay = 100;
             server.Start(Port);
         }
 
-        // The server drops the client first: the monitor's static state must not outlive the test.
-        public new void Dispose()
-        {
-            var connection = Object.FindObjectOfType<Connection>();
-            foreach (var id in server.Clients.Keys.ToList())
-                NetworkTransport.Disconnect(server.Host, id, out byte error);
-            Run(() => connection == null || !connection.IsConnected);
-            peer?.ClosePort();
-            base.Dispose();
-            NetworkTransport.Shutdown();
-            Config.Data = null;
-            NetworkConfig.ClientPort = 11000;
-        }
-
-        T Put<T>(params Type[] more) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            scene.Add(go);
-            foreach (var t in more)
-                go.AddComponent(t);
-            return go.AddComponent<T>();
-        }
-
-        // A multiplayer scene as the README starts it (services, camera, the player's spawn, the session) on a floor.
+        // A multiplayer scene with the session T on a floor.
         T Match<T>(bool teams = false, params Type[] more) where T : MultiplayerGameSession
         {
-            Put<ClientManagerSpawner>();
-            Put<RoomManager>();
-            Put<PoolManager>();
             if (Object.FindObjectOfType<TpsStandalonePlayerInput>() == null)
                 Put<TpsStandalonePlayerInput>();
-            Put<CameraSpawn>();
-            var spawn = Put<PlayerBodySpawn>();
-            spawn.AutoSpawn = false;
+            players = Session(more.Append(typeof(T)).ToArray());
             spawn.transform.position = new Vector3(0, 0, -10);
             Put<BoxCollider>().size = new Vector3(100, 1, 100);
-            players = Put<PlayersManager>(more.Prepend(typeof(GameSessionNetworkObject)).Append(typeof(T)).ToArray());
-            players.RemotePlayerPrefab = Resources.Load<GameObject>("RemotePlayer");
             players.TeamBased = teams;
             return players.GetComponent<T>();
-        }
-
-        void Load()
-        {
-            scene.ForEach(go => go.active_self = true);
-            scene.ForEach(Engine.Activate);
-            scene.Clear();
         }
 
         LocalPlayer Joined()
@@ -90,74 +42,18 @@ namespace Oblerio.Tests
             return players.LocalPlayer;
         }
 
-        void Run(Func<bool> done)
-        {
-            for (int i = 0; i < 900 && !done(); i++)
-            {
-                server.Update();
-                peer?.Update();
-                Frames(1);
-                Thread.Sleep(2);
-            }
-        }
-
         // The other player joins a room of the mode and spawns at pos: its client id.
         int Peer(GameMode mode, Id team, Vector3 pos = default)
         {
-            peer = new NetworkSocket { SocketPort = 17799, MaximumConnections = 1 };
-            peer.OnConnection += c =>
-            {
-                to_server = c;
-                c.OnReceive += (conn, channel, data) =>
-                {
-                    var reader = new NetworkReader((byte[])data.Clone());
-                    got.Add((reader.ReadMessageType(), reader));
-                };
-            };
-            peer.Start();
-            peer.Connect("127.0.0.1", Port);
-            Run(() => to_server != null);
-            var info = WritersPool.Get(Msg.ClientInfo);
-            info.Write("0.6.0");
-            info.Write("peer");
-            info.Write(-1);
-            Send(info);
+            Peer();
+            Send(Msg.ClientInfo, "0.6.0", "peer", -1);
             int id = Next(Msg.ClientInfo).ReadInt32();
-            var join = Message(Msg.JoinRoom, 1);
-            join.Write(mode);
-            join.Write(-1);
-            join.Write((int)team);
-            Send(join);
+            Send(Msg.JoinRoom, 1, mode, -1, (int)team);
             Next(Msg.JoinRoom);
-            var spawn = Message(Msg.PlayerSpawn, 1, id);
-            spawn.Write(pos);
-            spawn.Write((int)team);
-            Send(spawn);
+            Send(Msg.PlayerSpawn, 1, id, pos, (int)team);
             Run(() => players.Players.ContainsKey(id));
             Frames(1);
             return id;
-        }
-
-        void Send(NetworkWriter writer)
-        {
-            to_server.Send(peer.ReliableChannelID, writer.Release());
-        }
-
-        NetworkReader Next(Msg type)
-        {
-            Run(() => got.Any(m => m.Item1 == type));
-            var found = got.First(m => m.Item1 == type);
-            got.Remove(found);
-            return found.Item2;
-        }
-
-        static NetworkWriter Message(Msg type, int uid, params int[] values)
-        {
-            var writer = WritersPool.Get(type);
-            writer.Write(uid);
-            foreach (int v in values)
-                writer.Write(v);
-            return writer;
         }
 
         [Fact]
@@ -172,9 +68,7 @@ namespace Oblerio.Tests
             // The local player's hit on the other one, then its death: the server gives the win to the hitter.
             var remote = players.Players[b].PlayerBody.GetComponent<RemotePlayer>();
             remote.ApplyHit(7, HitSourceType.PlayerShoot, Vector3.zero, Vector3.forward, Vector3.one, 10);
-            var dead = Message(Msg.PlayerDead, 1, b);
-            dead.Write(new Vector3(5, 0, 5));
-            Send(dead);
+            Send(Msg.PlayerDead, 1, b, new Vector3(5, 0, 5));
             Run(() => canvas.WinPanel.enabled);
             Assert.Equal("YOU WIN!!!", canvas.WinText.text);
             Assert.Equal(1, Next(Msg.GameSessionResult).ReadInt32());
@@ -216,13 +110,11 @@ namespace Oblerio.Tests
             int b = Peer(GameMode.CaptureTheFlag1, Id.Team2, Vector3.zero);
 
             // The other team takes our flag, dies with it (it drops) and we bring it back by touching it.
-            Send(Message(Msg.PickupRequest, (int)Id.Base1, (int)Id.Flag1));
+            Send(Msg.PickupRequest, (int)Id.Base1, (int)Id.Flag1);
             Next(Msg.PickupCommit);
             Run(() => red.FollowPlayer != null);
             Assert.Same(players.Players[b].PlayerBody.transform, red.FollowPlayer);
-            var dead = Message(Msg.PlayerDead, 1, b);
-            dead.Write(new Vector3(5, 0.5f, 0));
-            Send(dead);
+            Send(Msg.PlayerDead, 1, b, new Vector3(5, 0.5f, 0));
             Run(() => red.State == TheFlagState.Droped);
             local.transform.position = red.transform.position;
             Run(() => red.State == TheFlagState.Base);
@@ -286,7 +178,7 @@ namespace Oblerio.Tests
             Peer(GameMode.CoopLobby1, Id.Team1);
             var room = server.Rooms.Single();
 
-            Send(Message(Msg.CoopSyncButton, 1, 0));
+            Send(Msg.CoopSyncButton, 1, 0);
             players.LocalPlayer.transform.position = new Vector3(5, 0.5f, 0);
             var change = Next(Msg.ChangeRoomScene);
             Assert.Equal((1, GameMode.CoopGame1), (change.ReadInt32(), change.ReadGameMode()));
@@ -312,7 +204,7 @@ namespace Oblerio.Tests
             Peer(GameMode.DeathMatch1, Id.Team1);
 
             // The other player takes the point: it is gone here too.
-            Send(Message(Msg.PickupRequest, (int)Id.Point1, server.Rooms[0].Items[(int)Id.Point1]));
+            Send(Msg.PickupRequest, (int)Id.Point1, server.Rooms[0].Items[(int)Id.Point1]);
             Next(Msg.PickupCommit);
             Run(() => !point.IsActive);
 

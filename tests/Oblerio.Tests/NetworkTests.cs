@@ -1,100 +1,14 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
 
 namespace Oblerio.Tests
 {
-    public class NetworkTests : Scene, IDisposable
+    public class NetworkTests : ServerScene
     {
-        const int Port = 17777;
-        readonly GameServer server = new GameServer();
-        readonly List<GameObject> scene = new List<GameObject>();
-        readonly List<(NetworkMessageType, NetworkReader)> got = new List<(NetworkMessageType, NetworkReader)>();
-        NetworkSocket peer;
-        NetworkConnection peer_server;
-
-        public NetworkTests()
-        {
-            ClientManager.State = new ClientManager.ClientState();
-            Config.Data = (JSONClass)JSON.Parse("{\"multiplayer\":{\"server_ip\":\"127.0.0.1\",\"server_port\":" + Port + "}}");
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            NetworkTransport.Shutdown();
-            Config.Data = null;
-        }
-
-        T Put<T>() where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            scene.Add(go);
-            return go.AddComponent<T>();
-        }
-
-        void Load()
-        {
-            scene.ForEach(go => go.active_self = true);
-            scene.ForEach(Engine.Activate);
-        }
-
-        // The server, the second client's socket and the scene's frames, until done (in real time, for UDP).
-        void Run(Func<bool> done)
-        {
-            for (int i = 0; i < 2000 && !done(); i++)
-            {
-                server.Update();
-                peer?.Update();
-                Frames(1);
-                Thread.Sleep(2);
-            }
-        }
-
-        // A second client as a bare socket (the scene's Connection holds NetworkConfig.ClientPort).
-        void Peer()
-        {
-            peer = new NetworkSocket { SocketPort = 17790, MaximumConnections = 1 };
-            peer.OnConnection += c =>
-            {
-                peer_server = c;
-                c.OnReceive += (conn, channel, data) =>
-                {
-                    var reader = new NetworkReader((byte[])data.Clone());
-                    got.Add((reader.ReadMessageType(), reader));
-                };
-            };
-            peer.Start();
-            peer.Connect("127.0.0.1", Port);
-            Run(() => peer_server != null);
-        }
-
-        void Send(NetworkWriter writer)
-        {
-            peer_server.Send(peer.ReliableChannelID, writer.Release());
-        }
-
-        NetworkReader Next(NetworkMessageType type)
-        {
-            Run(() => got.Any(m => m.Item1 == type));
-            var found = got.First(m => m.Item1 == type);
-            got.Remove(found);
-            return found.Item2;
-        }
-
-        static NetworkWriter Message(NetworkMessageType type, int uid)
-        {
-            var writer = WritersPool.Get(type);
-            writer.Write(uid);
-            return writer;
-        }
-
         [Fact]
         public void J36_Connection_finds_the_server_by_broadcast_and_keeps_its_id_on_reconnect()
         {
@@ -163,16 +77,8 @@ namespace Oblerio.Tests
         public void J37_Players_meet_in_a_room_see_moves_hits_deaths_and_leave()
         {
             server.Start(Port);
-            Put<ClientManagerSpawner>();
-            Put<RoomManager>();
-            Put<PoolManager>();
             Put<TpsStandalonePlayerInput>();
-            Put<CameraSpawn>();
-            Put<PlayerBodySpawn>().AutoSpawn = false;
-            var session = Put<GameSessionNetworkObject>().gameObject;
-            session.AddComponent<DeathMatch1GameSession>();
-            var players = session.AddComponent<PlayersManager>();
-            players.RemotePlayerPrefab = Resources.Load<GameObject>("RemotePlayer");
+            var players = Session(typeof(DeathMatch1GameSession));
             Load();
             Run(() => players.LocalPlayer != null);
             var local = players.LocalPlayer;
@@ -181,40 +87,23 @@ namespace Oblerio.Tests
 
             // The second client joins the same mode: it gets the room and the player already there.
             Peer();
-            var info = WritersPool.Get(NetworkMessageType.ClientInfo);
-            info.Write("0.6.0");
-            info.Write("peer");
-            info.Write(-1);
-            info.Write(-1L);
-            info.Write("DeathMatch01");
-            Send(info);
+            Send(NetworkMessageType.ClientInfo, "0.6.0", "peer", -1, -1L, "DeathMatch01");
             int b = Next(NetworkMessageType.ClientInfo).ReadInt32();
-            var join = Message(NetworkMessageType.JoinRoom, 1);
-            join.Write(GameMode.DeathMatch1);
-            join.Write(-1);
-            join.Write(0);
-            Send(join);
+            Send(NetworkMessageType.JoinRoom, 1, GameMode.DeathMatch1, -1, 0);
             var joined = Next(NetworkMessageType.JoinRoom);
             Assert.Equal(1, joined.ReadInt32());
             Assert.Equal(ClientManager.State.RoomID, joined.ReadInt32());
             var spawn = Next(NetworkMessageType.PlayerSpawn);
             Assert.Equal(new object[] { 1, a, "Player" + a, a }, new object[] { spawn.ReadInt32(), spawn.ReadInt32(), spawn.ReadString(), spawn.ReadInt32() });
 
-            var spawned = Message(NetworkMessageType.PlayerSpawn, 1);
-            spawned.Write(b);
-            spawned.Write(new Vector3(5, 0, 5));
-            spawned.Write((int)RoomObjectID.Team1);
-            Send(spawned);
+            Send(NetworkMessageType.PlayerSpawn, 1, b, new Vector3(5, 0, 5), (int)RoomObjectID.Team1);
             Run(() => players.Players.ContainsKey(b));
             var remote = players.Players[b].PlayerBody.GetComponent<RemotePlayer>();
             Assert.Same(players.Players[b], remote.PlayerInfo);
             Assert.Equal("Player" + b, remote.NameText.text);
             Assert.Equal(new Vector3(5, 0, 5), remote.transform.position);
 
-            var move = Message(NetworkMessageType.PlayerPosition, b);
-            move.Write(new Vector3(6, 0, 5));
-            move.Write(90f);
-            Send(move);
+            Send(NetworkMessageType.PlayerPosition, b, new Vector3(6, 0, 5), 90f);
             var remote_move = remote.GetComponent<RemotePlayerMove>();
             Run(() => remote_move.RemoteCurrent.position.x == 6f);
             Assert.Equal(new Vector3(6, 0, 5), remote_move.RemoteCurrent.position);
@@ -222,26 +111,14 @@ namespace Oblerio.Tests
             // Hits go to the body's owner: the local player's hit on the remote one reaches the peer, and back.
             remote.ApplyHit(7, HitSourceType.PlayerShoot, Vector3.zero, Vector3.forward, Vector3.one, 1);
             Assert.Equal(b, Next(NetworkMessageType.ApplyHit).ReadInt32());
-            var hit = Message(NetworkMessageType.ApplyHit, a);
-            hit.Write(b);
-            hit.Write((int)HitSourceType.PlayerShoot);
-            hit.Write(Vector3.zero);
-            hit.Write(Vector3.forward);
-            hit.Write(Vector3.zero);
-            hit.Write(10);
-            Send(hit);
+            Send(NetworkMessageType.ApplyHit, a, b, (int)HitSourceType.PlayerShoot, Vector3.zero, Vector3.forward, Vector3.zero, 10);
             var dead = Next(NetworkMessageType.PlayerDead);
             Assert.Equal(new[] { 1, a }, new[] { dead.ReadInt32(), dead.ReadInt32() });
             Assert.Equal(0, local.Health.HealthAmount);
 
-            var died = Message(NetworkMessageType.PlayerDead, 1);
-            died.Write(b);
-            died.Write(Vector3.zero);
-            Send(died);
+            Send(NetworkMessageType.PlayerDead, 1, b, Vector3.zero);
             Run(() => !remote.gameObject.activeSelf);
-            var respawn = Message(NetworkMessageType.PlayerRespawn, b);
-            respawn.Write(new Vector3(1, 0, 1));
-            Send(respawn);
+            Send(NetworkMessageType.PlayerRespawn, b, new Vector3(1, 0, 1));
             Run(() => remote.gameObject.activeSelf);
             Assert.Equal(new Vector3(1, 0, 1), remote_move.RemoteCurrent.position);
 

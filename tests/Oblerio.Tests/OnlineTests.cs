@@ -1,95 +1,21 @@
 // The online jobs J42-J47: the client's scenes against the match server stand-in run in-process, with a
 // bare socket as the other device (the second screen, the tournament's operator, a player online).
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
 namespace Oblerio.Tests
 {
-    public class OnlineTests : Scene, IDisposable
+    public class OnlineTests : ServerScene
     {
-        const int Port = 17787;
-        readonly GameServer server = new GameServer();
-        readonly List<GameObject> scene = new List<GameObject>();
-        readonly List<(NetworkMessageType, NetworkReader)> got = new List<(NetworkMessageType, NetworkReader)>();
-        NetworkSocket peer;
-        NetworkConnection to_server;
-        PlayerBodySpawn spawn;
-
-        // The client listens for broadcasts on a port of its own, away from any other server running.
-        public OnlineTests()
-        {
-            ClientManager.State = new ClientManager.ClientState();
-            NetworkConfig.ClientPort = 17792;
-            Config.Data = (JSONClass)JSON.Parse("{\"multiplayer\":{\"server_ip\":\"127.0.0.1\",\"server_port\":" + Port + "}}");
-        }
-
-        // The server drops the client first, so the monitor's static state does not outlive the test; the
-        // first scene is loaded again, so a later NextScene has a scene after it.
-        public new void Dispose()
-        {
-            var connection = Object.FindObjectOfType<Connection>();
-            foreach (var id in server.Clients.Keys.ToList())
-                NetworkTransport.Disconnect(server.Host, id, out byte error);
-            Run(() => connection == null || !connection.IsConnected);
-            base.Dispose();
-            NetworkTransport.Shutdown();
-            Config.Data = null;
-            NetworkConfig.ClientPort = 11000;
-            SceneManager.LoadScene(0);
-            Frames(1);
-        }
-
-        // A scene object with T and more components; Load wakes them all as a scene loads.
-        T Put<T>(params Type[] more) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            scene.Add(go);
-            foreach (var t in more)
-                go.AddComponent(t);
-            return go.AddComponent<T>();
-        }
-
-        void Load()
-        {
-            scene.ForEach(go => go.active_self = true);
-            scene.ForEach(Engine.Activate);
-            scene.Clear();
-        }
-
-        // The server, the other device and the scene's frames in real time (UDP), until done.
-        void Run(Func<bool> done)
-        {
-            for (int i = 0; i < 900 && !done(); i++)
-            {
-                server.Update();
-                peer?.Update();
-                Frames(1);
-                Thread.Sleep(2);
-            }
-        }
-
         // The other device joins a room of the mode: its client id and the room id.
         (int, int) Peer(GameMode mode)
         {
-            peer = new NetworkSocket { SocketPort = 17791, MaximumConnections = 1 };
-            peer.OnConnection += c => (to_server = c).OnReceive += (conn, channel, data) =>
-            {
-                var reader = new NetworkReader((byte[])data.Clone());
-                got.Add((reader.ReadMessageType(), reader));
-            };
-            peer.Start();
-            peer.Connect("127.0.0.1", Port);
-            Run(() => to_server != null);
+            Peer();
             Send(NetworkMessageType.ClientInfo, "0.6.0", "peer", -1, -1L, "");
             int id = Next(NetworkMessageType.ClientInfo).ReadInt32();
             Send(NetworkMessageType.JoinRoom, 1, mode, -1, 0);
@@ -98,47 +24,13 @@ namespace Oblerio.Tests
             return (id, joined.ReadInt32());
         }
 
-        void Send(NetworkMessageType type, params object[] values)
-        {
-            var w = WritersPool.Get(type);
-            foreach (var v in values)
-                if (v is int i) w.Write(i);
-                else if (v is long l) w.Write(l);
-                else if (v is float f) w.Write(f);
-                else if (v is string s) w.Write(s);
-                else if (v is Vector3 p) w.Write(p);
-                else w.Write((GameMode)v);
-            to_server.Send(peer.ReliableChannelID, w.Release());
-        }
-
-        NetworkReader Next(NetworkMessageType type)
-        {
-            Run(() => got.Any(m => m.Item1 == type));
-            var found = got.First(m => m.Item1 == type);
-            got.Remove(found);
-            return found.Item2;
-        }
-
-        PlayersManager MatchScene()
-        {
-            Put<ClientManagerSpawner>();
-            Put<RoomManager>();
-            Put<PoolManager>();
-            Put<CameraSpawn>();
-            spawn = Put<PlayerBodySpawn>();
-            spawn.AutoSpawn = false;
-            var players = Put<PlayersManager>(typeof(GameSessionNetworkObject));
-            players.RemotePlayerPrefab = Resources.Load<GameObject>("RemotePlayer");
-            return players;
-        }
-
         [Fact]
         public void J42_The_second_screen_sees_the_player_on_a_platform_and_flips_and_holds_platforms()
         {
             server.Start(Port);
             Peer(GameMode.SecondScreen1);
             Put<TpsStandalonePlayerInput>();
-            var session = MatchScene().gameObject.AddComponent<SecondScreenGameSession>();
+            var session = Session().gameObject.AddComponent<SecondScreenGameSession>();
             spawn.transform.position = new Vector3(5, 0, 5);
             session.PlatformPrefab = Resources.Load<GameObject>("SecondScreenPlatform");
             session.PlatformsRoot = new GameObject("Platforms").transform;
@@ -179,7 +71,7 @@ namespace Oblerio.Tests
         {
             Put<MatchStandardHudCanvasSpawner>();
             Put<MatchWaitCanvasSpawner>();
-            var players = MatchScene();
+            var players = Session();
             players.TeamBased = true;
             players.gameObject.AddComponent<CaptureTheFlag1GameSession>();
             players.gameObject.AddComponent<SpectateManager>().enabled = false;
