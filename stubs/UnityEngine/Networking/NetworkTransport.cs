@@ -1,9 +1,9 @@
 // Stand-in for UnityEngine.Networking's low-level NetworkTransport and its config types: each host is a
 // real UDP socket on loopback; connect is a small handshake, data keeps loopback UDP's order, disconnect
 // is reported on both sides and LAN discovery sends to 127.0.0.1 only. Events are read by polling
-// ReceiveFromHost, which also drives the connect retries and the discovery resends. Connected peers ping
-// each other every PingInterval ms on the host's own thread; one silent for DisconnectTimeout ms (UNET's
-// ConnectionConfig defaults, which the callers keep) is disconnected with a Timeout error.
+// ReceiveFromHost; the connect retries, the discovery resends and the keep-alive run both there and on the
+// host's own thread. Connected peers ping each other every PingInterval ms; one silent for DisconnectTimeout
+// ms (UNET's ConnectionConfig defaults, which the callers keep) is disconnected with a Timeout error.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -193,7 +193,7 @@ namespace UnityEngine.Networking
         }
 
         // Drains the socket so that the kernel buffer never overflows between polls, and wakes at least every
-        // PingInterval / 5 ms for the keep-alive.
+        // PingInterval / 5 ms for the keep-alive (Pump).
         static void Listen(Host host)
         {
             byte[] buffer = new byte[65536];
@@ -215,7 +215,7 @@ namespace UnityEngine.Networking
                 {
                     return;
                 }
-                // Handshakes and keep-alive run here even while the owner is not polling, as on Unity's own thread.
+                // Handshakes, retries, keep-alive and discovery run here even while the owner is not polling, as on Unity's own thread.
                 lock (hosts)
                 {
                     if (!hosts.ContainsValue(host))
@@ -231,30 +231,7 @@ namespace UnityEngine.Networking
                         }
                         host.Incoming.Enqueue(new Datagram(due, (IPEndPoint)from, buffer.AsSpan(0, size).ToArray()));
                     }
-                    Deliver(host, Now);
-                    KeepAlive(host, Now);
-                }
-            }
-        }
-
-        static void KeepAlive(Host host, long now)
-        {
-            foreach (KeyValuePair<int, Connection> pair in new List<KeyValuePair<int, Connection>>(host.Connections))
-            {
-                Connection connection = pair.Value;
-                if (!connection.Connected)
-                {
-                    continue;
-                }
-                if (now - connection.LastHeard > DisconnectTimeout)
-                {
-                    host.Connections.Remove(pair.Key);
-                    host.Events.Enqueue(new NetEvent(NetworkEventType.DisconnectEvent, pair.Key, 0, null, NetworkError.Timeout));
-                }
-                else if (now >= connection.NextPing)
-                {
-                    connection.NextPing = now + PingInterval;
-                    SendRaw(host, connection.EndPoint, new byte[] { PingPacket });
+                    Pump(host);
                 }
             }
         }
@@ -432,14 +409,20 @@ namespace UnityEngine.Networking
             foreach (KeyValuePair<int, Connection> pair in new List<KeyValuePair<int, Connection>>(host.Connections))
             {
                 Connection connection = pair.Value;
-                if (connection.Connected || now < connection.NextTry)
-                {
-                    continue;
-                }
-                if (connection.Tries >= host.MaxAttempts)
+                // A connected peer is pinged until it is silent for DisconnectTimeout; a connect is retried MaxAttempts times.
+                if (connection.Connected ? now - connection.LastHeard > DisconnectTimeout : now >= connection.NextTry && connection.Tries >= host.MaxAttempts)
                 {
                     host.Connections.Remove(pair.Key);
                     host.Events.Enqueue(new NetEvent(NetworkEventType.DisconnectEvent, pair.Key, 0, null, NetworkError.Timeout));
+                    continue;
+                }
+                if (connection.Connected && now >= connection.NextPing)
+                {
+                    connection.NextPing = now + PingInterval;
+                    SendRaw(host, connection.EndPoint, new byte[] { PingPacket });
+                }
+                if (connection.Connected || now < connection.NextTry)
+                {
                     continue;
                 }
                 connection.Tries++;
