@@ -87,8 +87,8 @@ namespace Oblerio
                 return;
             }
             Debug.Log("Connecting: " + ip + ":" + port);
-            // connecting is set before the transport call and is cleared only by a connect or
-            // disconnect event.
+            // connecting is set before the transport call and is cleared by a connect or
+            // disconnect event, or at once when the transport refuses the call.
             connecting = true;
             byte error;
             // The connection id returned here is not kept; connection_id is filled in from the
@@ -97,6 +97,7 @@ namespace Oblerio
             if (error != (byte)NetworkError.Ok)
             {
                 Debug.LogError("Connect Error: " + error);
+                connecting = false;
             }
         }
 

@@ -73,6 +73,19 @@ namespace Oblerio.Tests
             Assert.Single(server.Clients);
         }
 
+        // The transport refuses a host name at once: the next broadcast still connects.
+        [Fact]
+        public void J36_ServerConnection_refused_a_host_name_joins_the_broadcasting_server()
+        {
+            var connection = Put<ServerConnection>();
+            Load();
+            Frames(1);
+            connection.Connect("localhost", Port);
+            server.Start(Port);
+            Run(() => connection.connected);
+            Assert.True(connection.connected);
+        }
+
         [Fact]
         public void J37_Players_meet_in_a_room_see_moves_hits_deaths_and_leave()
         {
