@@ -29,6 +29,7 @@ public class SecondScreenGameSession : CaptureTheFlagGameSession
 
 	private void CreatePlatforms()
 	{
+		var x_digits = new string( '0', ( ( int )this.LevelSize.x - 1 ).ToString().Length );
 		for( var y = 0f; y < this.LevelSize.y; y++ )
 		{
 			for( var x = 0f; x < this.LevelSize.x; x++ )
@@ -38,7 +39,7 @@ public class SecondScreenGameSession : CaptureTheFlagGameSession
 				go.transform.position = new Vector3( x - this.LevelSize.x / 2 + 0.5f, 0, y - this.LevelSize.y / 2 + 0.5f ) * 10;
 
 				var platform = go.GetComponent<SecondScreenPlatform>();
-				platform.id = (x).ToString() + (this.LevelSize.y - y - 1).ToString();
+				platform.id = x.ToString( x_digits ) + (this.LevelSize.y - y - 1).ToString();
 				platform.x = ( int )x;
 				platform.y = ( int )(this.LevelSize.y - y - 1);
 				go.name = platform.id;

@@ -54,6 +54,19 @@ namespace Oblerio.Tests
             Assert.Equal("PlatformRelease", held.Model.sharedMaterial.name);
         }
 
+        [Fact]
+        public void J42_A_level_twelve_platforms_a_side_gets_all_its_platforms()
+        {
+            Put<TpsStandalonePlayerInput>();
+            var session = Session().gameObject.AddComponent<SecondScreenGameSession>();
+            session.PlatformPrefab = Resources.Load<GameObject>("SecondScreenPlatform");
+            session.PlatformsRoot = new GameObject("Platforms").transform;
+            session.LevelSize = new Vector2(12, 12);
+            Load();
+            Frames(2);
+            Assert.Equal(144, session.PlatformsRoot.childCount);
+        }
+
         TournamentSetup Setup()
         {
             Put<TpsStandalonePlayerInput>();
