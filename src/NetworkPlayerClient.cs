@@ -1,7 +1,7 @@
 /*
  * Client side of a split player: each frame with nonzero axis input, it sends that input to the
- * server through the CmdMove command on NetworkPlayerServer. On instances that are not clients, it
- * disables itself in Start, which stops its Update.
+ * server through the CmdMove command on NetworkPlayerServer. On instances that are not the local
+ * player, it disables itself in Start, which stops its Update.
  */
 using UnityEngine;
 using UnityEngine.Networking;
@@ -15,7 +15,7 @@ namespace Oblerio
 
         void Start()
         {
-            if (!isClient)
+            if (!isLocalPlayer)
             {
                 enabled = false;
                 return;

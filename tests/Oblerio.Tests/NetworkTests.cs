@@ -185,12 +185,15 @@ namespace Oblerio.Tests
         public void J37_NetworkPlayerClient_moves_its_player_through_CmdMove()
         {
             var client = Add<NetworkPlayerClient>();
-            client.isClient = true;
+            client.isClient = client.isLocalPlayer = true;
+            var other = Add<NetworkPlayerClient>();
+            other.isClient = true;
             Input.SetAxis("Horizontal", 2f);
             Frames(30);
             Input.SetAxis("Horizontal", 0f);
             Assert.Equal(2.5f, client.transform.position.x, 2);
             Assert.Equal(0f, client.transform.position.z);
+            Assert.Equal(0f, other.transform.position.x);
         }
 
         static void Poll(System.Func<bool> done, params NetworkSocket[] sockets)
