@@ -79,7 +79,7 @@ namespace Oblerio
                 if (Flag.State == TheFlagState.Base)
                 {
                     var w = net.InitWriter(NetworkMessageType.PickupRequest);
-                    w.Write(Flag.net.ID);
+                    w.Write(Flag.net.UID);
                     net.SendReliable(w);
                 }
             }
