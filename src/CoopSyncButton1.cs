@@ -65,6 +65,7 @@ public class CoopSyncButton1 : MonoBehaviour
 		}
 		
 		this.state = target_state;
+		this.transform.position = Vector3.Lerp( this.UpPos, this.DownPos, this.state );
 		this.coroutine = null;
 	}
 }

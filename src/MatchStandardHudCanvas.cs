@@ -84,7 +84,10 @@ namespace Oblerio
 
         void OnMatchResult (MatchResultInfo result)
         {
-            StopCoroutine(time_coroutine);
+            if (time_coroutine != null)
+            {
+                StopCoroutine(time_coroutine);
+            }
             time_coroutine = null;
 
             Invoke("ResetText", 1f);

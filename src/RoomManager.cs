@@ -54,6 +54,10 @@ public class RoomManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		if( this.Connection == null )
+		{
+			return;
+		}
 		this.Connection.OnConnect -= this.Connection_OnConnect;
 		this.Connection.OnReceive -= this.Conection_OnReceive;
 		this.Connection.OnDisconnect -= this.Conection_OnDisconnect;
