@@ -359,12 +359,17 @@ namespace Oblerio
             
             var wave_list = Waves[level];
 
+            // The waves not tried yet; the previous wave is taken again only when no other one fits.
+            var untried = Enumerable.Range(0, wave_list.Count).ToList();
             int index = 0;
             while (true)
             {
-                index = UnityEngine.Random.Range(0, wave_list.Count);
-                if (index == WaveIndex)
+                if (untried.Count == 0)
+                    return null;
+                index = untried[UnityEngine.Random.Range(0, untried.Count)];
+                if (index == WaveIndex && untried.Count > 1)
                     continue;
+                untried.Remove(index);
 
                 var wave = wave_list[index];
                 bool allow = true;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -293,6 +294,23 @@ namespace Oblerio.Tests
             Assert.All(rooms, r => Assert.Contains(r, new[] { "Room1", "Room5", "Room8" }));
             Assert.Equal("LEVEL UP \n1/7", canvas.LevelText.text);
             Assert.DoesNotContain(Log, l => l.Contains("Exception") || l.Contains("ContainsKey"));
+        }
+
+        [Fact]
+        public void J27_Roguelike1EnemyWaves_gives_the_one_wave_that_fits_again_and_none_when_none_fits()
+        {
+            var waves = Add<Roguelike1EnemyWaves>();
+            Frames(1);
+            var types = new List<EnemyType> { EnemyType.Enemy15 }; // level 1: one buzzer, three flyers or one Enemy15
+            Roguelike1EnemyWaves.EnemyWave Get()
+            {
+                var get = Task.Run(() => waves.GetWave(1, types));
+                Assert.True(get.Wait(2000));
+                return get.Result;
+            }
+            Assert.Same(Get(), Get());
+            types.Clear();
+            Assert.Null(Get());
         }
 
         [Fact]
