@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Oblerio {
 
@@ -28,7 +29,7 @@ namespace Oblerio {
 			do {
 				point = session.EnemySpawnPoints[UnityEngine.Random.Range(0, session.EnemySpawnPoints.Length)];
 				distance = Vector3.Distance(player.position, point.position);
-			} while (distance < 30f);
+			} while (distance < 30f && session.EnemySpawnPoints.Any(p => Vector3.Distance(player.position, p.position) >= 30f));
 			var enemy = (Enemy)PoolManager.Pool(prefab_name, point.position, Quaternion.identity);
 			enemy.Destroyed += OnDestroyed;
 			spawned_enemies.Add(enemy);

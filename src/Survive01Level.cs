@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Oblerio {
@@ -62,11 +63,13 @@ namespace Oblerio {
 			int point_num;
 			Transform point;
 			float distance;
+			// A point near the player or used last is drawn again only while another one is neither; else it is taken.
 			do {
 				point_num = UnityEngine.Random.Range(0, session.EnemySpawnPoints.Length);
 				point = session.EnemySpawnPoints[point_num];
 				distance = Vector3.Distance(player.position, point.position);
-			} while (distance < 30f || point_num == prev_spawn_point_num);
+			} while ((distance < 30f || point_num == prev_spawn_point_num)
+				&& session.EnemySpawnPoints.Where((p, n) => n != prev_spawn_point_num).Any(p => Vector3.Distance(player.position, p.position) >= 30f));
 			prev_spawn_point_num = point_num;
 			var enemy = (Enemy)PoolManager.Pool(type.ToString(), point.position, Quaternion.identity);
 			enemy.Destroyed += OnDestroyed;

@@ -157,6 +157,22 @@ namespace Oblerio.Tests
             Assert.Equal(2, MissionStats.GetLevel("Survive01"));
         }
 
+        [Fact]
+        public void J25_Survive01_spawns_its_enemies_at_its_one_point_though_near_the_player()
+        {
+            var session = Mission<Survive01GameSession>("Survive01");
+            session.EnemySpawnPoints = new[] { Point(0, 10) };
+            session.Levels = new Survive01Level[] { Off<Survive01Level02>() };
+            session.AmmoPickupSpawners = new AmmoPickupSpawner[0];
+            var flyers = Off<Survive01BaseEnemySpawner>();
+            flyers.PrefabName = "Flyer01";
+            Load();
+            session.Levels[0].gameObject.SetActive(true);
+            flyers.gameObject.SetActive(true);
+            Assert.True(Task.Run(() => Frames(90)).Wait(5000));
+            Assert.Equal(3, Object.FindObjectsOfType<Enemy>().Length); // the level's Enemy03 and buzzer, the spawner's flyer
+        }
+
         Survive02GameSession Survive02()
         {
             var session = Mission<Survive02GameSession>("Survive02");
