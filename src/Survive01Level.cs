@@ -248,7 +248,7 @@ namespace Oblerio {
 			}
 			
 			protected virtual IEnumerator spawn_wave (int level) {
-				foreach (var type in EnemyTypes) {
+				foreach (var type in EnemyTypes.Concat(TurretTypes).Concat(MissileTypes)) {
 					for (int i = 0; i < type.Count; i++) {
 						var point = GetEnemyPoint();
 						var enemy = (Enemy)PoolManager.Pool(type.Type.ToString(), point.position, Quaternion.identity);

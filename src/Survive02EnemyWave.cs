@@ -77,7 +77,7 @@ namespace Oblerio
 
         protected virtual IEnumerator spawn_wave(int level)
         {
-            foreach (var type in EnemyTypes)
+            foreach (var type in EnemyTypes.Concat(MissileTypes))
             {
                 for (int i = 0; i < type.Count; i++)
                 {

@@ -226,15 +226,30 @@ namespace Oblerio.Tests
         }
 
         [Fact]
-        public void J26_Survive02_wave_of_more_turrets_than_points_completes_when_the_spawned_ones_die()
+        public void J25_Survive01_wave_spawns_its_turrets_and_missiles_and_completes_when_they_die()
+        {
+            var session = Survive02(); // a scene with the Survive02 score counter that the wave's kills go to
+            var wave = new Survive01Level.EnemyWave { SpawnPoints = session.EnemySpawnPoints, StartCoroutine = session.StartCoroutine };
+            int completed = 0;
+            wave.AddTurret(EnemyType.Turret01, 1).AddMissile(EnemyType.Enemy03, 1).OnComplete += w => completed++;
+            wave.SpawnWave(1);
+            Frames(120);
+            Assert.Equal(2, Object.FindObjectsOfType<Enemy>().Length);
+            KillEnemies();
+            Frames(2);
+            Assert.Equal(1, completed);
+        }
+
+        [Fact]
+        public void J26_Survive02_wave_of_more_turrets_than_points_and_a_missile_completes_when_the_spawned_ones_die()
         {
             var session = Survive02();
-            new Survive02EnemyWave(session).AddTurret(EnemyType.Turret01, 6).SpawnWave(1);
+            new Survive02EnemyWave(session).AddTurret(EnemyType.Turret01, 6).AddMissile(EnemyType.Enemy03, 1).SpawnWave(1);
             Frames(600);
             Assert.Equal(4, Object.FindObjectsOfType<Enemy07>().Length);
             KillEnemies();
             Frames(2);
-            Assert.Equal(4, Object.FindObjectOfType<Survive02ScoreCounter>().Score);
+            Assert.Equal(5, Object.FindObjectOfType<Survive02ScoreCounter>().Score);
             Assert.Contains("Level: 1", Log);
         }
 
