@@ -22,9 +22,9 @@ namespace Oblerio {
         private IEnumerator Animate () {
             Vector3 scale = baseScale;
             for (float i = 0f; i < 1f; i += Time.deltaTime * FadeSpeed) {
-                scale.x += i * ScaleSpeed;
-                scale.y += i * ScaleSpeed;
-                scale.z += i * ScaleSpeed;
+                scale.x = baseScale.x + i * ScaleSpeed;
+                scale.y = baseScale.y + i * ScaleSpeed;
+                scale.z = baseScale.z + i * ScaleSpeed;
                 transform.localScale = scale;
                 yield return null;
             }

@@ -208,6 +208,8 @@ namespace Oblerio.Tests
             Frames(5);
             Assert.Equal("1/2", text.text);
             Assert.Equal(1f, door.DoorObject.position.y);
+            Frames(40);
+            Assert.InRange(Object.FindObjectOfType<PointPickupFX>().transform.localScale.x, 1.5f, 2f); // grown by under one ScaleSpeed
             player.transform.position = V(4, 0, 10);
             Frames(125);
             Assert.Equal("2/2", text.text);
