@@ -54,6 +54,7 @@ namespace Oblerio
 		{
 			if (other.CompareTag("Player") == false) return;
 
+			StopAllCoroutines();
 			StartCoroutine(open(close_level, -1f));
 		}
 	} // class DoorController
