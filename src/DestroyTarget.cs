@@ -7,6 +7,7 @@ namespace Oblerio
 		public event System.Action<DestroyTarget> OnDestroy;
 
 		private int armorCountTotal;
+		private bool destroyed;
 		public int ArmorCount;
 
 		public GameObject ExplosionPrefab;
@@ -19,6 +20,8 @@ namespace Oblerio
 
 		public bool ApplyHit(int source_id, HitSourceType source_type, Vector3 source, Vector3 direction, Vector3 point, int amount)
 		{
+			if (destroyed)
+				return false;
 			if (ArmorCount > amount)
 			{
 				ArmorCount -= amount;
@@ -27,6 +30,7 @@ namespace Oblerio
 			}
 
 			ArmorCount = 0;
+			destroyed = true;
 
 			if (ExplosionPrefab != null)
 			{
