@@ -49,6 +49,8 @@ namespace Oblerio {
 			buttons = FindObjectsOfType<EnemyGalleryCountButton>();
 			if (IsDefault) {
 				Spawner.Count = Count;
+				foreach (var button in buttons)
+					if (button.Spawner != null) button.OnCountChange(); // the buttons started before this one
 			}
 			OnCountChange();
 		}

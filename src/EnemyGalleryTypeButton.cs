@@ -1,6 +1,6 @@
 /*
  * Lets the player pick the gallery's enemy type. At start the default button sets the spawner's
- * type. A click while no wave runs sets the type to this button's and recolors every type button:
+ * type and recolors the type buttons started before it. A click while no wave runs sets the type to this button's and recolors every type button:
  * the active color for the match, the inactive color for the rest.
  */
 using UnityEngine;
@@ -21,6 +21,8 @@ namespace Oblerio
             if (IsDefault)
             {
                 Spawner.EnemyType = EnemyType;
+                foreach (EnemyGalleryTypeButton btn in this.buttons)
+                    if (btn.Spawner != null) btn.OnTypeChange(); // the buttons started before this one
             }
             OnTypeChange();
         }
