@@ -288,6 +288,7 @@ namespace Oblerio
             // release pickups
             foreach (var pickup in spawned_pickups)
             {
+                pickup.OnTouch -= Pickup_OnTouch;
                 pickup.Release();
             }
 
