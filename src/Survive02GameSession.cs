@@ -65,7 +65,7 @@ namespace Oblerio
         {
             for (int i = wave_cycle.Length - 1; i > 0; i--)
             {
-                var random = UnityEngine.Random.Range(0, i);
+                var random = UnityEngine.Random.Range(0, i + 1);
 
                 var temp = wave_cycle[i];
                 wave_cycle[i] = wave_cycle[random];
