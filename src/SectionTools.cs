@@ -48,7 +48,7 @@ namespace Oblerio
 				{
 					foreach (var loop2 in loop.Sections)
 					{
-						if (!cur.Contains(loop2))
+						if (loop2 != sec && !cur.Contains(loop2))
 							cur.Add(loop2);
 					}
 				}
