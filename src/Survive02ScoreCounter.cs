@@ -7,7 +7,7 @@ namespace Oblerio
     {
         private static Survive02ScoreCounter instance;
         private Text text;
-        public int Wave = 1;
+        public int Wave = 0;
         public int Score;
         public ParticleSystem WaveChangeFX;
 

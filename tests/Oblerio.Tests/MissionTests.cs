@@ -211,13 +211,13 @@ namespace Oblerio.Tests
                 KillEnemies();
             }
             Frames(2);
-            Assert.Equal("Wave: 05\nScore: 05", score.GetComponent<Text>().text);
+            Assert.Equal("Wave: 04\nScore: 05", score.GetComponent<Text>().text);
 
             Kill(session.Player);
             Frames(360);
             var canvas = Object.FindObjectOfType<Survive02CompleteCanvas>();
             Assert.True(canvas.Canvas.enabled && canvas.GameOverText.enabled && !canvas.CompleteText.enabled);
-            Assert.StartsWith("Waves - 04\nScore - 05\nTime - 0:", canvas.ResultText.text);
+            Assert.StartsWith("Waves - 03\nScore - 05\nTime - 0:", canvas.ResultText.text);
             Input.SetButton("Click", true);
             Frames(70);
             Input.SetButton("Click", false);
