@@ -32,7 +32,7 @@ namespace Oblerio
 			if(!subsctibtions.ContainsKey(event_name)) return;
 
 			var funcs = subsctibtions[event_name];
-			foreach(var f in funcs) f(obj);
+			foreach(var f in funcs.ToArray()) f(obj);
 		}
 	}	
 }

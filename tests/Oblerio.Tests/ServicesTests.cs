@@ -293,6 +293,21 @@ namespace Oblerio.Tests
             Assert.Equal(6, Log.Count(l => l.StartsWith("Load scene ")));
         }
 
+        [Fact]
+        public void J21_EventBus_handler_may_unsubscribe_while_its_event_is_raised()
+        {
+            var got = new List<string>();
+            Action<object> once = null;
+            once = o => { got.Add("once"); EventBus.UnSubscribe("enemy.death", once); };
+            Action<object> each = o => got.Add("each");
+            EventBus.Subscribe("enemy.death", once);
+            EventBus.Subscribe("enemy.death", each);
+            EventBus.Trigger("enemy.death", null);
+            EventBus.Trigger("enemy.death", null);
+            EventBus.UnSubscribe("enemy.death", each);
+            Assert.Equal(new[] { "once", "each", "each" }, got);
+        }
+
         static VolumeChangeButton Button(VolumeSettings.VolumeType type, int delta)
         {
             var go = new GameObject(type + " " + delta);
