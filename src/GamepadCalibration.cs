@@ -250,9 +250,9 @@ namespace Oblerio
 					// first key pressed
 					if(image_index == 0)
 					{
-						// The saved entries must be cleared before the first Add, because
-						// Dictionary.Add throws on a control that is already present.
-						map.Buttons.Clear();
+						// The keys go into a new mapping that replaces the current one only when
+						// complete, so a run cut short by a disconnect leaves no partial mapping.
+						map = new GamepadMapping();
 						used_keys.Clear();
 					}
 
@@ -267,6 +267,7 @@ namespace Oblerio
 					if(image_index == buttons.Length)
 					{
 
+						GamepadMapping.GetCurrentMapping().Buttons = map.Buttons;
 						AnalyticsApi.LogEvent("GamePadCalibration", "gamepad.calibrated", (SimpleJSON.JSONNode)map.Serialize());
 						enabled = false;
 						GamepadMapping.Save();

@@ -240,5 +240,34 @@ namespace Oblerio.Tests
             Assert.True(PlayerInput.GetAction("Shoot").IsPressed);
             Input.SetKey(KeyCode.JoystickButton2, false);
         }
+
+        [Fact]
+        public void J13_Pad_lost_after_the_first_button_leaves_no_partial_mapping_to_skip_with()
+        {
+            Application.isMobilePlatform = true;
+            try
+            {
+                foreach (bool full in new[] { false, true })
+                {
+                    Input.SetJoystickNames("Pad");
+                    var icon = Make<GamePadIcon>();
+                    Component cal = full ? Make<GamepadCalibrationFull>(c => c.GamePadIcon = icon) : Make<GamepadCalibration>(c => c.GamePadIcon = icon);
+                    Frames(2);
+                    Tap(KeyCode.JoystickButton0);
+                    Input.SetJoystickNames();
+                    Frames(61);
+                    Input.SetJoystickNames("Pad");
+                    Frames(61);
+                    Tap(KeyCode.JoystickButton0);
+                    Assert.DoesNotContain(Log, l => l.StartsWith("Load scene"));
+                    Object.Destroy(cal.gameObject);
+                }
+            }
+            finally
+            {
+                Application.isMobilePlatform = false;
+                Input.SetJoystickNames();
+            }
+        }
     }
 }
