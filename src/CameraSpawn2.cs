@@ -26,14 +26,31 @@ namespace Oblerio {
         void Start () {
             GameObject prefab = null;
 
-            //CardboardHeadPrefab
-            prefab = CardboardHeadPrefab;
+            switch (Type) {
+                case CameraType.Standart:
+                    prefab = StandartPrefab;
+                    break;
+                case CameraType.Mobile:
+                    prefab = MobilePrefab;
+                    break;
+                case CameraType.Rift:
+                    prefab = RiftPrefab;
+                    break;
+                case CameraType.GearVR:
+                    prefab = GearVrPrefab;
+                    break;
+                default:
+                    //CardboardHeadPrefab
+                    prefab = CardboardHeadPrefab;
 
-            if (FindObjectOfType<Cardboard>() == null) {
-                Instantiate(CardboardManagerPrefab);
+                    if (FindObjectOfType<Cardboard>() == null) {
+                        Instantiate(CardboardManagerPrefab);
+                    }
+                    break;
             }
 
             GameObject camera = (GameObject) Instantiate(prefab, transform.position, transform.rotation);
+            Spawned(camera.GetComponent<PlayerCamera>());
         }
     }
 }

@@ -115,6 +115,24 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J15_CameraSpawn2_spawns_the_prefab_of_its_Type_and_hands_it_to_OnSpawn()
+        {
+            var go = new GameObject("CameraSpawn2");
+            go.SetActive(false);
+            var spawn = go.AddComponent<CameraSpawn2>();
+            spawn.Type = CameraSpawn2.CameraType.Standart;
+            spawn.StandartPrefab = Resources.Load<GameObject>("StandardCamera");
+            spawn.CardboardHeadPrefab = Resources.Load<GameObject>("CardboardCamera");
+            spawn.CardboardManagerPrefab = Resources.Load<GameObject>("CardboardCameraManager");
+            go.SetActive(true);
+            PlayerCamera got = null;
+            spawn.OnSpawn(c => got = c);
+            Frames(1);
+            Assert.IsType<StandardPlayerCamera>(got);
+            Assert.Null(Object.FindObjectOfType<Cardboard>());
+        }
+
+        [Fact]
         public void J16_Recenter_on_start_and_by_gaze_reloads_the_scene_and_screenshot_saves_a_file()
         {
             var type = GameConfig.Data.CameraType;
