@@ -84,7 +84,7 @@ namespace Oblerio
                 }
                 else
                 {
-                    Player.Camera.Position.position += (FirstPersonPosition.position - Player.Camera.Position.position).normalized * Time.deltaTime * 20;
+                    Player.Camera.Position.position += Vector3.ClampMagnitude(FirstPersonPosition.position - Player.Camera.Position.position, Time.deltaTime * 20);
                     if (Vector3.Distance(Player.Camera.Position.position, FirstPersonPosition.position) <= 0.1f)
                     {
                         first_person_view = true;

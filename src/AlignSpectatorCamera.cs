@@ -113,7 +113,7 @@ namespace Oblerio
                 }
                 else
                 {
-                    camera.Position.position += (FirstPersonPosition.position - camera.Position.position).normalized * Time.deltaTime * 20;
+                    camera.Position.position += Vector3.ClampMagnitude(FirstPersonPosition.position - camera.Position.position, Time.deltaTime * 20);
                     if (Vector3.Distance(camera.Position.position, FirstPersonPosition.position) <= 0.1f)
                     {
                         first_person_view = true;

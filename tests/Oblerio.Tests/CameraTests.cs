@@ -77,6 +77,17 @@ namespace Oblerio.Tests
             Assert.Equal("Wall", Aim.AimedObjectName);
             Assert.Equal(9.5f, cam.Aim.transform.localPosition.z, 1);
             Assert.Equal(9.5f, Vector3.Distance(cam.transform.position, cam.Aim.transform.position), 1);
+
+            var align = player.GetComponent<AlignCamera>();
+            align.FirstPersonPosition = new GameObject("Head").transform;
+            align.FirstPersonPosition.position = new Vector3(10, 1.5f, 0);
+            var surround = player.GetComponentInChildren<BodySurroundCaster>();
+            surround.CastLayerMask = 1;
+            surround.BackVectorShortMagnitude = surround.BackVectorLongMagnitude = 2;
+            new GameObject("Back").AddComponent<BoxCollider>().transform.position = new Vector3(10, 0, -1.5f);
+            Frames(30);
+            Assert.False(align.BodyRenderer.enabled);
+            Assert.Equal(align.FirstPersonPosition.position, cam.transform.position);
         }
 
         [Fact]
