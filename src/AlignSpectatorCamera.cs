@@ -183,7 +183,7 @@ namespace Oblerio
                 top_hits[clip_point_index] = hits[0];
             }
 
-            System.Array.Sort(top_hits, rayHitComparer);
+            float nearest = Mathf.Min(Mathf.Min(top_hits[0].distance, top_hits[1].distance), Mathf.Min(top_hits[2].distance, top_hits[3].distance));
             if (clip_point_index == 3)
             {
                 clip_point_index = 0;
@@ -193,14 +193,14 @@ namespace Oblerio
                 clip_point_index++;
             }
 
-            if (top_hits[0].distance == float.MaxValue)
+            if (nearest == float.MaxValue)
             {
                 return false;
             }
 
             Vector3 direction = (to - from).normalized;
 
-            clip_position = from + direction * (top_hits[0].distance + ClipOffset);
+            clip_position = from + direction * (nearest + ClipOffset);
 
             return true;
         }

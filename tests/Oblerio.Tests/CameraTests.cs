@@ -126,6 +126,35 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J15_AlignSpectatorCamera_is_free_one_round_of_its_clip_points_after_the_wall_is_gone()
+        {
+            Add<CameraSpawn>();
+            Frames(1);
+            var body = new GameObject("Body");
+            body.SetActive(false);
+            var align = body.AddComponent<AlignSpectatorCamera>();
+            align.CameraTarget = align.FirstPersonPosition = body.transform;
+            align.BodyRenderer = body.AddComponent<MeshRenderer>();
+            align.ClipLayerMask = 1;
+            align.ColliderRaycastRoot = new GameObject("Root").AddComponent<CameraColliderRaycastRoot>();
+            align.ColliderRaycastRoot.transform.position = Vector3.up;
+            new GameObject("Surround").AddComponent<BodySurroundCaster>().transform.SetParent(body.transform);
+            body.SetActive(true);
+            var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+            wall.size = new Vector3(10, 10, 1);
+            wall.transform.position = new Vector3(0, 1, -2);
+            Frames(120);
+            var cam = Object.FindObjectOfType<PlayerCamera>().transform;
+            float clipped = Vector3.Distance(Vector3.up, cam.position);
+            Assert.InRange(clipped, 1f, 2f);
+            Object.Destroy(wall.gameObject);
+            Frames(5);
+            float free = Vector3.Distance(Vector3.up, cam.position);
+            Frames(1);
+            Assert.True(Vector3.Distance(Vector3.up, cam.position) > free + 0.03f);
+        }
+
+        [Fact]
         public void J15_CameraSpawn2_spawns_the_prefab_of_its_Type_and_hands_it_to_OnSpawn()
         {
             var go = new GameObject("CameraSpawn2");
