@@ -40,6 +40,7 @@ namespace Oblerio
 
 		private void OnLevelWasLoaded(int level)
 		{
+			CancelInvoke("Reset");
 			
 			var sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 			if(AutoResetScenes.Contains(sceneName))
