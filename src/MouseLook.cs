@@ -108,7 +108,7 @@ namespace Oblerio {
             float next_target_roll = look_horisontal.Value * RollScale;
             
             if (next_target_roll > 3 && current_roll < next_target_roll ||
-                next_target_roll < 3 && current_roll > next_target_roll)
+                next_target_roll < -3 && current_roll > next_target_roll)
             {
                 current_roll_speed = Mathf.Lerp(current_roll_speed, RollSpeedIn, 0.1f);
             }
