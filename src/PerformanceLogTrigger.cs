@@ -15,7 +15,7 @@ namespace Oblerio
 
 		void OnTriggerEnter(Collider other)
 		{
-			if (!other.CompareTag("Player") || coroutine != null || LensCorrectionManager.Instance == null)
+			if (!enabled || !other.CompareTag("Player") || coroutine != null || LensCorrectionManager.Instance == null)
 				return;
 
 			coroutine = StartCoroutine(log());
