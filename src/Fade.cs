@@ -44,6 +44,7 @@ namespace Oblerio
                 FadeImage.color = Color.Lerp(from, to, i);
                 yield return null;
             }
+            FadeImage.color = to;
             FadeImage.enabled = !disable_canvas;
             coroutine = null;
             callback?.Invoke();
