@@ -135,6 +135,7 @@ namespace Oblerio
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("[Donwload config ERROR]\n" + www.error);
+                www.Dispose();
                 yield return new WaitForSeconds(5);
                 StartCoroutine(Load());
             }
@@ -160,6 +161,7 @@ namespace Oblerio
                 {
                     Debug.LogError("[ERROR] Config.LoadFromOnline: " + ex + "\n" + www.text);
                 }
+                www.Dispose();
 
                 if (!Ready)
                 {
@@ -304,6 +306,7 @@ namespace Oblerio
                         callback(false);
                     }
                 }
+                www.Dispose();
             }
         }
         #endregion

@@ -58,10 +58,12 @@ namespace Oblerio {
 				WWW www = new WWW(req["url"].Value, form);
 				yield return www;
 				while (!string.IsNullOrEmpty(www.error)) {
+					www.Dispose();
 					yield return request_retry_wait;
 					www = new WWW(req["url"].Value, form);
 					yield return www;
 				}
+				www.Dispose();
 			}
 			coroutine = null;
 		}

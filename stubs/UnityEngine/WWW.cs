@@ -70,5 +70,8 @@ namespace UnityEngine
         {
             get { return !done; }
         }
+
+        // The response is released as soon as it is read: nothing is left to free.
+        public void Dispose() { }
     }
 }
