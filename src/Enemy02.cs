@@ -146,8 +146,8 @@ namespace Oblerio
 
                 laser_lenght[i] = hit.distance;
                 
-                if (!hit.collider.CompareTag("Player"))
-                    continue; // no player hit
+                if (!is_open || !hit.collider.CompareTag("Player"))
+                    continue; // closed, or no player hit
                 
                 var hit_handler = hit.collider.GetComponent<IHitHandler>();
 

@@ -135,6 +135,18 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J21_Enemy02_closed_beyond_its_activation_distance_does_not_burn_the_player_in_laser_range()
+        {
+            Add<PoolManager>();
+            var player = Player();
+            var enemy = (Enemy02)PoolManager.Pool("Enemy02", new Vector3(0f, 1f, 8f), Quaternion.identity);
+            enemy.ActivationDistance = 5f;
+            enemy.MoveSpeed = 0f;
+            Frames(300);
+            Assert.Equal(10, player.Health.HealthAmount);
+        }
+
+        [Fact]
         public void J21_MissileStation01_launches_a_Missile01_that_flies_at_the_player_and_explodes_on_contact()
         {
             Add<PoolManager>();
