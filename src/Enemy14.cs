@@ -48,6 +48,8 @@ namespace Oblerio
 
 		void Update()
 		{
+			if( player==null ){ return; }
+
 			target_pos = Vector3.Lerp( target_pos , player.EnemyTarget.position , Time.deltaTime*( fast_rotation ? 7f : 2f ) );
 
 			var diff = target_pos-AimSource.position;
@@ -65,6 +67,8 @@ namespace Oblerio
 			var wait_05 = new WaitForSeconds(Random.Range(.45f,.55f));
 			var wait_10 = new WaitForSeconds(1f);
 			
+			while( player==null ){ yield return wait_01; }
+
 			while( enabled )
 			{
 				var dir = player.transform.position-transform.position;

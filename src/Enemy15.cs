@@ -44,6 +44,8 @@ namespace  Oblerio
 			var wait1 = new WaitForSeconds(ShootInterval);
 			var wait2 = new WaitForSeconds(.5f);
 
+			while( player==null ){ yield return wait2; }
+
 			while(enabled)
 			{
 				yield return wait1;
@@ -73,6 +75,8 @@ namespace  Oblerio
 
 		void FixedUpdate()
 		{
+			if( player==null ){ return; }
+
 			var player_target_pos = player.EnemyTarget.position + player.Velocity;
 			var player_aim_dist = player_target_pos - Cannon.position;
 			var player_aim_dist_sqr = player_aim_dist.sqrMagnitude;

@@ -147,6 +147,20 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J21_Enemy15_and_Jumper01_wait_without_throwing_while_no_player_has_spawned()
+        {
+            Add<PoolManager>();
+            var spawn = new GameObject("PlayerBodySpawn");
+            spawn.SetActive(false);
+            spawn.AddComponent<PlayerBodySpawn>().AutoSpawn = false;
+            spawn.SetActive(true);
+            PoolManager.Pool("Enemy15", new Vector3(-3f, 3f, 8f), Quaternion.identity);
+            PoolManager.Pool("Jumper01", new Vector3(3f, 3f, 8f), Quaternion.identity);
+            Frames(300);
+            Assert.DoesNotContain(Log, l => l.Contains("Exception"));
+        }
+
+        [Fact]
         public void J21_MissileStation01_launches_a_Missile01_that_flies_at_the_player_and_explodes_on_contact()
         {
             Add<PoolManager>();
