@@ -52,7 +52,7 @@ namespace Oblerio
 
 		void launch()
 		{
-			if( Pipes[LaunchPointIndex]!=null )
+			if( Pipes[LaunchPointIndex]!=null && Pipes[LaunchPointIndex].enabled )
 			{
 				var point = LaunchPoints[LaunchPointIndex];
 				var missile = PoolManager.Pool("Missile01", point.position , point.rotation ) as Missile;

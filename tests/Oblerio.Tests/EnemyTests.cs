@@ -188,6 +188,28 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J21_MissileStation01_launches_from_no_destroyed_pipe()
+        {
+            Add<PoolManager>();
+            Player();
+            var go = new GameObject("MissileStation01");
+            go.SetActive(false);
+            go.transform.position = new Vector3(0f, 0f, 30f);
+            var station = go.AddComponent<MissileStation01>();
+            station.Head = Child<Rigidbody>(go, "Head").transform;
+            station.Pipes = Enumerable.Range(0, 4).Select(i => Child<MissileStation01Pipe>(station.Head.gameObject, "Pipe" + i)).ToArray();
+            station.LaunchPoints = station.Pipes.Select(p => p.transform).ToArray();
+            foreach (var pipe in station.Pipes)
+                pipe.gameObject.AddComponent<EnemyHitMarker>().HitRenderers = new Renderer[0];
+            station.ShootInterval = station.ShootSpeed = station.ReloadSpeed = 1f;
+            go.SetActive(true);
+            station.Activate();
+            station.Pipes[0].ApplyHit(0, HitSourceType.PlayerShoot, Vector3.zero, Vector3.forward, Vector3.zero, 5);
+            Frames(120);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Missile>());
+        }
+
+        [Fact]
         public void J22_KillComboCounter_shows_quick_kills_and_slows_time_from_the_third()
         {
             Add<PoolManager>();
