@@ -38,6 +38,7 @@ namespace Oblerio
 			{
 				pipe.Restore();
 			}
+			active_pipes = Pipes.Length;
 
 			var rb = Head.GetComponent<Rigidbody>();
 			rb.useGravity = false;

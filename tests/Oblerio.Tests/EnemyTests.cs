@@ -188,7 +188,7 @@ namespace Oblerio.Tests
         }
 
         [Fact]
-        public void J21_MissileStation01_launches_from_no_destroyed_pipe()
+        public void J21_MissileStation01_launches_from_no_destroyed_pipe_and_dies_with_its_last_pipe_each_time_it_is_reused()
         {
             Add<PoolManager>();
             Player();
@@ -207,6 +207,13 @@ namespace Oblerio.Tests
             station.Pipes[0].ApplyHit(0, HitSourceType.PlayerShoot, Vector3.zero, Vector3.forward, Vector3.zero, 5);
             Frames(120);
             Assert.Null(UnityEngine.Object.FindObjectOfType<Missile>());
+
+            for (int round = 0; round < 2; round++, station.Activate())
+            {
+                foreach (var pipe in station.Pipes)
+                    pipe.ApplyHit(0, HitSourceType.PlayerShoot, Vector3.zero, Vector3.forward, Vector3.zero, 5);
+                Assert.False(station.IsActive);
+            }
         }
 
         [Fact]
