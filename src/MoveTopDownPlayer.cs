@@ -48,6 +48,7 @@ namespace Oblerio
 			Vector3 move_vector = forward_vector * input.y * Speed * GameTime.Delta + right_vector * input.x * Speed * GameTime.Delta; ;
 
 			Vector3 velocityChange = (move_vector - Rigidbody.velocity);
+			velocityChange.y = 0f;
 			Rigidbody.AddForce(velocityChange, ForceMode.VelocityChange);
 		}
 	} // class MoveTopDownPlayer

@@ -118,6 +118,17 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J17_MoveTopDownPlayer_keeps_falling_under_gravity()
+        {
+            var mover = Add<MoveTopDownPlayer>();
+            mover.gameObject.AddComponent<Rigidbody>();
+            mover.transform.position = Vector3.up * 10f;
+            mover.CameraDirection = mover.transform;
+            Frames(60);
+            Assert.InRange(mover.transform.position.y, 4f, 6f);
+        }
+
+        [Fact]
         public void J18_WeaponManagerLocal_shoots_each_weapon_switches_counts_ammo_and_restores_it()
         {
             var crate = Box(1f, 2.8f, 12f, 4f).gameObject;
