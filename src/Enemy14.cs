@@ -131,7 +131,7 @@ namespace Oblerio
 					var hitHandlers = hit_info.collider.GetComponents<IHitHandler>();
 					foreach(var hit_handler in hitHandlers)
 					{
-						hit_handler.ApplyHit( GetInstanceID() , HitSourceType.PlayerShoot , shoot_source , RotationPivot.forward , hit_info.point , 1 );
+						hit_handler.ApplyHit( GetInstanceID() , HitSourceType.EnemyShoot , shoot_source , RotationPivot.forward , hit_info.point , 1 );
 					}
 				}
 				yield return wait1;

@@ -161,6 +161,21 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J21_Jumper01_burst_is_an_enemy_shot_that_breaks_no_point_box_in_its_way()
+        {
+            Add<PoolManager>();
+            Player();
+            var wall = new GameObject("PointBox");
+            wall.transform.position = new Vector3(0f, 1f, 4f);
+            wall.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
+            wall.AddComponent<MeshRenderer>();
+            wall.AddComponent<PointBox>();
+            PoolManager.Pool("Jumper01", new Vector3(0f, 1f, 8f), Quaternion.identity);
+            Frames(300);
+            Assert.True(wall.GetComponent<Collider>().enabled);
+        }
+
+        [Fact]
         public void J21_MissileStation01_launches_a_Missile01_that_flies_at_the_player_and_explodes_on_contact()
         {
             Add<PoolManager>();
