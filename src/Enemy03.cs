@@ -72,7 +72,7 @@ namespace Oblerio
 
             if (move_right)
             {
-                if (Physics.Raycast(RotationPivot.position, RotationPivot.right * 2)) // wall detected
+                if (Physics.Raycast(RotationPivot.position, RotationPivot.right, 2f)) // wall detected
                 {
                     move_right = false;
                 }
@@ -85,7 +85,7 @@ namespace Oblerio
             }
 
             // move left
-            if (Physics.Raycast(RotationPivot.position, -RotationPivot.right * 2)) // wall detected
+            if (Physics.Raycast(RotationPivot.position, -RotationPivot.right, 2f)) // wall detected
             {
                 move_right = true;
             }

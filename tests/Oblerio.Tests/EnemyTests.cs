@@ -176,6 +176,19 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J21_Enemy03_strafes_right_towards_a_far_wall()
+        {
+            Add<PoolManager>();
+            Player();
+            var wall = new GameObject("Wall");
+            wall.transform.position = new Vector3(-40f, 0f, 8f);
+            wall.AddComponent<BoxCollider>().size = new Vector3(1f, 20f, 20f);
+            var enemy = PoolManager.Pool("Enemy03", new Vector3(0f, 1f, 8f), Quaternion.LookRotation(Vector3.back));
+            Frames(60);
+            Assert.True(enemy.transform.position.x < -1f);
+        }
+
+        [Fact]
         public void J21_MissileStation01_launches_a_Missile01_that_flies_at_the_player_and_explodes_on_contact()
         {
             Add<PoolManager>();
