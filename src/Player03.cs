@@ -24,7 +24,7 @@ public class Player03 : MonoBehaviour
 
         Vector3 worldDirection = transform.TransformVector(currentMoveDirection);
 
-        transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(worldDirection), Time.deltaTime * 1f);
+        transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(worldDirection), Time.deltaTime * 1f);
 	}
 }
 }

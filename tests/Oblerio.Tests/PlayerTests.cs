@@ -129,6 +129,18 @@ namespace Oblerio.Tests
         }
 
         [Fact]
+        public void J17_Player03_turns_towards_its_move_direction()
+        {
+            var player = Add<Player03>();
+            player.gameObject.AddComponent<Animator>();
+            Input.SetAxis("Horizontal", 1f);
+            Frames(60);
+            Input.SetAxis("Horizontal", 0f);
+            Assert.True(player.transform.forward.x > 0.5f);
+            Assert.Equal(1f, player.transform.up.y, 2);
+        }
+
+        [Fact]
         public void J18_WeaponManagerLocal_shoots_each_weapon_switches_counts_ammo_and_restores_it()
         {
             var crate = Box(1f, 2.8f, 12f, 4f).gameObject;
