@@ -368,6 +368,11 @@ namespace Oblerio
                 {
                     DotSight.gameObject.SetActive(false);
                 }
+
+                if (LazerSight.gameObject.activeSelf)
+                {
+                    LazerSight.gameObject.SetActive(false);
+                }
             }
         }
         
@@ -414,7 +419,7 @@ namespace Oblerio
         /// </summary>
         void OnEnable()
         {
-            if (DotSight != null)
+            if (DotSight != null && ready)
             {
                 DotSight.gameObject.SetActive(true);
             }

@@ -182,6 +182,7 @@ namespace Oblerio.Tests
         [Fact]
         public void J19_Player_dies_respawns_at_the_spawn_point_and_the_last_life_ends_in_GameOver()
         {
+            Box(0.3f, 1.4f, 3f, 0.5f);
             var player = Load<MissionGameSession>(s =>
             {
                 s.LifeCount = 2;
