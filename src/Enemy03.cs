@@ -43,7 +43,8 @@ namespace Oblerio
             shoot_coroutine = null;
 
             GetComponent<Collider>().enabled = true;
-            GetComponentInChildren<Collider>().enabled = true;
+            foreach (var child_collider in GetComponentsInChildren<Collider>())
+                child_collider.enabled = true;
 
             start_time = Time.time + Random.Range(0f, 5f);
         }
@@ -122,7 +123,7 @@ namespace Oblerio
 
             lazer_index = 0;
 
-            for (var ammo_current = 0; ammo_current < 5; ammo_current++)
+            for (var ammo_current = 0; ammo_current < AmmoClipCapacity; ammo_current++)
             {
                 ShootAudioSource.Play();
 
@@ -197,7 +198,8 @@ namespace Oblerio
             }
 
             GetComponent<Collider>().enabled = false;
-            GetComponentInChildren<Collider>().enabled = false;
+            foreach (var child_collider in GetComponentsInChildren<Collider>())
+                child_collider.enabled = false;
             PoolManager.Pool("Explosion-01", transform.position + DropPos, Quaternion.identity);
 
             OnDead();
