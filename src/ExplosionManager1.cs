@@ -51,7 +51,7 @@ namespace Oblerio
 		void enqueue(ExplodeQueueItem item) {
 			Instance.quene.Enqueue(item);
 			if(coroutine == null) {
-				coroutine = StartCoroutine(wait(Time.time - last_time));
+				coroutine = StartCoroutine(wait(Interval - (Time.time - last_time)));
 			}
 		}
 
