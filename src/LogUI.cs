@@ -24,6 +24,7 @@ namespace Oblerio
             {
                 instance.text.text = s + "\n" + instance.text.text;
             }
+            cache.Clear();
         }
 
         static public void Write(object obj)
