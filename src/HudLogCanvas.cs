@@ -51,7 +51,7 @@ namespace Oblerio
 			sort_list();
 
 			// remove last row if too many
-			if(Instance.rows.Count == MessageLimit + 1)
+			if(Instance.rows.Count > MessageLimit)
 			{ 
 				HudLogRow last_row = Instance.rows[MessageLimit];
 				Destroy(last_row.gameObject);
