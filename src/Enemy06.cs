@@ -21,7 +21,7 @@ namespace Oblerio {
             Vector3 dif = MoveTarget.position - transform.position;
             float dist = dif.magnitude;
 
-            rb.MovePosition(transform.position + dif.normalized * MoveSpeed);
+            rb.MovePosition(transform.position + dif.normalized * Mathf.Min(MoveSpeed, dist));
         }
 
         private void Update () {

@@ -9,6 +9,7 @@ namespace Oblerio
 		
 		public virtual bool ApplyHit (int source_id, HitSourceType source_type, Vector3 source, Vector3 direction, Vector3 point, int amount)
 		{
+			if(Health <= 0) return false;
 			Health -= amount;
 			if(Health <= 0) {
 				Explode();

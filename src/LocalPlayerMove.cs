@@ -117,7 +117,7 @@ namespace Oblerio
             }
         }
         void FixedUpdate() {
-            if (enable_input) {
+            if (enable_input && root.Camera != null) {
                 input.vector_raw = new Vector2(move_horizontal.Value, move_vertical.Value);
                 
                 if (input.vector_raw.magnitude > 1)
