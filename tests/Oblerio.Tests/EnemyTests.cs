@@ -188,22 +188,29 @@ namespace Oblerio.Tests
             Assert.True(enemy.transform.position.x < -1f);
         }
 
-        [Fact]
-        public void J21_MissileStation01_launches_a_Missile01_that_flies_at_the_player_and_explodes_on_contact()
+        // An inactive missile station 30 ahead whose head holds the given number of pipes; the test adds its launch points.
+        static MissileStation01 Station(int pipes)
         {
-            Add<PoolManager>();
-            var player = Player();
             var go = new GameObject("MissileStation01");
             go.SetActive(false);
             go.transform.position = new Vector3(0f, 0f, 30f);
             var station = go.AddComponent<MissileStation01>();
             station.Head = Child<Rigidbody>(go, "Head").transform;
-            station.Pipes = new[] { Child<MissileStation01Pipe>(station.Head.gameObject, "Pipe") };
+            station.Pipes = Enumerable.Range(0, pipes).Select(i => Child<MissileStation01Pipe>(station.Head.gameObject, "Pipe" + i)).ToArray();
+            station.ShootInterval = station.ShootSpeed = station.ReloadSpeed = 1f;
+            return station;
+        }
+
+        [Fact]
+        public void J21_MissileStation01_launches_a_Missile01_that_flies_at_the_player_and_explodes_on_contact()
+        {
+            Add<PoolManager>();
+            var player = Player();
+            var station = Station(1);
             station.LaunchPoints = new[] { Child<Transform>(station.Pipes[0].gameObject, "Launch") };
             station.LaunchPoints[0].localPosition = Vector3.up * 3f;
             station.LaunchPoints[0].rotation = Quaternion.LookRotation(Vector3.up);
-            station.ShootInterval = station.ShootSpeed = station.ReloadSpeed = 1f;
-            go.SetActive(true);
+            station.gameObject.SetActive(true);
             station.Activate();
             Frames(120);
             var missile = UnityEngine.Object.FindObjectOfType<Missile>();
@@ -220,17 +227,11 @@ namespace Oblerio.Tests
         {
             Add<PoolManager>();
             Player();
-            var go = new GameObject("MissileStation01");
-            go.SetActive(false);
-            go.transform.position = new Vector3(0f, 0f, 30f);
-            var station = go.AddComponent<MissileStation01>();
-            station.Head = Child<Rigidbody>(go, "Head").transform;
-            station.Pipes = Enumerable.Range(0, 4).Select(i => Child<MissileStation01Pipe>(station.Head.gameObject, "Pipe" + i)).ToArray();
+            var station = Station(4);
             station.LaunchPoints = station.Pipes.Select(p => p.transform).ToArray();
             foreach (var pipe in station.Pipes)
                 pipe.gameObject.AddComponent<EnemyHitMarker>().HitRenderers = new Renderer[0];
-            station.ShootInterval = station.ShootSpeed = station.ReloadSpeed = 1f;
-            go.SetActive(true);
+            station.gameObject.SetActive(true);
             station.Activate();
             station.Pipes[0].ApplyHit(0, HitSourceType.PlayerShoot, Vector3.zero, Vector3.forward, Vector3.zero, 5);
             Frames(120);
