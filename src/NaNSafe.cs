@@ -11,16 +11,16 @@ namespace Oblerio
     {
         static public Vector2 Vector2(Vector2 vector, Vector2 prevVector = new Vector2())
         {
-            vector.x = double.IsNaN(vector.x) ? (float)prevVector.x : vector.x;
-            vector.y = double.IsNaN(vector.y) ? (float)prevVector.y : vector.y;
+            vector.x = double.IsNaN(vector.x) ? prevVector.x : vector.x;
+            vector.y = double.IsNaN(vector.y) ? prevVector.y : vector.y;
 
             return vector;
         }
         static public Vector3 Vector3(Vector3 vector, Vector3 prevVector = new Vector3())
         {
-            vector.x = double.IsNaN(vector.x) ? (float)prevVector.x : vector.x;
-            vector.y = double.IsNaN(vector.y) ? (float)prevVector.y : vector.y;
-            vector.z = double.IsNaN(vector.z) ? (float)prevVector.z : vector.z;
+            vector.x = double.IsNaN(vector.x) ? prevVector.x : vector.x;
+            vector.y = double.IsNaN(vector.y) ? prevVector.y : vector.y;
+            vector.z = double.IsNaN(vector.z) ? prevVector.z : vector.z;
 
             return vector;
         }
@@ -30,10 +30,10 @@ namespace Oblerio
         /// </summary>
         static public Quaternion Quaternion(Quaternion quaternion, Quaternion prevQuaternion = new Quaternion())
         {
-            quaternion.x = double.IsNaN(quaternion.x) ? (float)prevQuaternion.x : quaternion.x;
-            quaternion.y = double.IsNaN(quaternion.y) ? (float)prevQuaternion.y : quaternion.y;
-            quaternion.z = double.IsNaN(quaternion.z) ? (float)prevQuaternion.z : quaternion.z;
-            quaternion.w = double.IsNaN(quaternion.w) ? (float)prevQuaternion.w : quaternion.w;
+            quaternion.x = double.IsNaN(quaternion.x) ? prevQuaternion.x : quaternion.x;
+            quaternion.y = double.IsNaN(quaternion.y) ? prevQuaternion.y : quaternion.y;
+            quaternion.z = double.IsNaN(quaternion.z) ? prevQuaternion.z : quaternion.z;
+            quaternion.w = double.IsNaN(quaternion.w) ? prevQuaternion.w : quaternion.w;
 
             return quaternion;
         }
