@@ -6,7 +6,7 @@ namespace Oblerio {
 
         private void Awake () {
             GameObject prefab = Resources.Load<GameObject>(ResourceName);
-            GameObject spawned = (GameObject)Instantiate(prefab, transform.position, transform.rotation);
+            GameObject spawned = Instantiate(prefab, transform.position, transform.rotation);
             Spawned(spawned);
         }
 

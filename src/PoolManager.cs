@@ -108,7 +108,7 @@ namespace Oblerio
 					return item;
 			}
 
-			var instance = (GameObject)GameObject.Instantiate(pool.prefab);
+			var instance = GameObject.Instantiate(pool.prefab);
 			instance.transform.SetParent(Instance.transform, true);
 			instance.name = pool.prefab.name;
 

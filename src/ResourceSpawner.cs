@@ -17,7 +17,7 @@ namespace Oblerio
 
 			if (ResourceSpawner<T>.Prefab != null)
 			{
-				GameObject obj = (GameObject)Instantiate(ResourceSpawner<T>.Prefab, UseTransforms ? transform.position : Vector3.zero, UseTransforms ? transform.rotation : Quaternion.identity);
+				GameObject obj = Instantiate(ResourceSpawner<T>.Prefab, UseTransforms ? transform.position : Vector3.zero, UseTransforms ? transform.rotation : Quaternion.identity);
 				obj.name = ResourceSpawner<T>.Prefab.name;
 
 				T result = obj.GetComponent<T>();

@@ -64,7 +64,7 @@ namespace Oblerio
 				return null;
 			}
 
-			var instance = (GameObject)Instantiate(resource);
+			var instance = Instantiate(resource);
 			instance.transform.SetParent(Instance.transform);
 
 			var source = instance.GetComponent<AudioSource>();

@@ -11,7 +11,7 @@ namespace Oblerio
 			var instance = FindObjectOfType<PoolManager>();
 			if (instance == null)
 			{
-				var prefab = (GameObject)Instantiate(Prefab, Vector3.zero, Quaternion.identity);
+				var prefab = Instantiate(Prefab, Vector3.zero, Quaternion.identity);
 				prefab.name = Prefab.name;
 				instance = prefab.GetComponent<PoolManager>();
 			}

@@ -8,7 +8,7 @@ namespace Oblerio
 
         void Start ()
         {
-            var v = (GameObject)Instantiate(Prefab);
+            var v = Instantiate(Prefab);
 
             v.transform.SetParent(transform);
             v.transform.localPosition = Vector3.zero;

@@ -19,7 +19,7 @@ namespace Oblerio
 
 		protected virtual T Spawn()
 		{
-			GameObject obj = (GameObject)Instantiate(Prefab, Vector3.zero, Quaternion.identity);
+			GameObject obj = Instantiate(Prefab, Vector3.zero, Quaternion.identity);
 			obj.name = Prefab.name;
 
 			return obj.GetComponent<T>();
