@@ -11,9 +11,9 @@ namespace Oblerio
 			var instance = FindObjectOfType<PoolManager>();
 			if (instance == null)
 			{
-				var prefab = Instantiate(Prefab, Vector3.zero, Quaternion.identity);
-				prefab.name = Prefab.name;
-				instance = prefab.GetComponent<PoolManager>();
+				var obj = Instantiate(Prefab, Vector3.zero, Quaternion.identity);
+				obj.name = Prefab.name;
+				instance = obj.GetComponent<PoolManager>();
 			}
 
 			Spawned(instance);
