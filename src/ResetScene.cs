@@ -20,12 +20,12 @@ namespace Oblerio
 
             yield return null;
 
-            RunConterters();
+            RunConverters();
             SaveVersion();
             Game.NextScene();
         }
 
-        void RunConterters ()
+        void RunConverters ()
         {
             if (!PlayerPrefs.HasKey(PREFS_KEY))
                 return;
@@ -36,11 +36,11 @@ namespace Oblerio
             if (last_version == current_version)
                 return;
 
-            var convter_key = GetConverterKey(last_version, current_version);
+            var converter_key = GetConverterKey(last_version, current_version);
 
-            if (Converters.ContainsKey(convter_key))
+            if (Converters.ContainsKey(converter_key))
             {
-                var converter = Converters[convter_key];
+                var converter = Converters[converter_key];
                 converter();
             }
         }
