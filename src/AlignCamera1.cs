@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using DistanceSorter = System.Collections.Generic.IComparer<UnityEngine.RaycastHit>;
-using DS = System.Collections.Generic.Comparer<UnityEngine.RaycastHit>;
 
 namespace Oblerio
 {
