@@ -76,7 +76,7 @@ namespace Oblerio {
 			}
 
 			// Создаем нужную камеру, без привязки к родителю - чтобы избежать возможного растяжения камеры
-			GameObject cameraObj = (GameObject)Instantiate(cameraPrefab, transform.position, transform.rotation);
+			GameObject cameraObj = Instantiate(cameraPrefab, transform.position, transform.rotation);
 			
 			// Меняем родителя созданного объекта на родителя спавнера
 			if (transform.parent != null) {

@@ -49,7 +49,7 @@ namespace Oblerio {
                     break;
             }
 
-            GameObject camera = (GameObject) Instantiate(prefab, transform.position, transform.rotation);
+            GameObject camera = Instantiate(prefab, transform.position, transform.rotation);
             Spawned(camera.GetComponent<PlayerCamera>());
         }
     }

@@ -23,7 +23,7 @@ namespace Oblerio
                 string resourceName = Application.isMobilePlatform ? "MobileInputManager" : "StandaloneInputManager";
                 prefab = Resources.Load<GameObject>(resourceName);
             }
-            GameObject instance = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+            GameObject instance = Instantiate(prefab, Vector3.zero, Quaternion.identity);
             instance.name = prefab.name;
             return instance.GetComponent<PlayerInput>();
         }
