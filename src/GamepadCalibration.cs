@@ -72,19 +72,19 @@ namespace Oblerio
 			var keys = (KeyCode[])System.Enum.GetValues(typeof(KeyCode));
 			var validKeys = new List<KeyCode>();
 
-			var validKeyNamePatterns = new List<string>()
+			var invalidKeyNamePatterns = new List<string>()
 			{
 				"Escape",
 				"Mouse",
 			};
 			for(int i=0; i<10; i++)
-				validKeyNamePatterns.Add("Joystick" + i);
+				invalidKeyNamePatterns.Add("Joystick" + i);
 
 			foreach(var key in keys)
 			{
 				bool isValid = true;
 				var name = key.ToString();
-				foreach(var pattern in validKeyNamePatterns)
+				foreach(var pattern in invalidKeyNamePatterns)
 				{
 					if(name.IndexOf(pattern) > -1)
 					{
