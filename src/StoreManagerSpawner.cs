@@ -14,7 +14,7 @@ namespace Oblerio {
 					prefab = Prefab;
 				}
 				if (prefab != null) {
-					GameObject go = (GameObject)GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+					GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 					return go.GetComponent<StoreManager>();
 				}
 			}
