@@ -67,7 +67,7 @@ namespace Oblerio
         }
 
         RaycastHit[] top_hits = new RaycastHit[4];
-        Vector3 uncliped_pos = Vector3.zero;
+        Vector3 unclipped_pos = Vector3.zero;
 
         void Awake()
         {
@@ -133,19 +133,19 @@ namespace Oblerio
                     update_target_pos();
                 }
 
-                uncliped_pos = Vector3.Lerp(camera.Position.position, target_pos, Time.deltaTime * camera.Settings.Speed * gyro_magnitude);
+                unclipped_pos = Vector3.Lerp(camera.Position.position, target_pos, Time.deltaTime * camera.Settings.Speed * gyro_magnitude);
 
                 Vector3 pos;
 
                 if (ColliderRaycastRoot != null
                     && ColliderRaycastRoot.gameObject.activeInHierarchy
-                    && get_nearest_collider(ColliderRaycastRoot.transform.position, uncliped_pos, out pos))
+                    && get_nearest_collider(ColliderRaycastRoot.transform.position, unclipped_pos, out pos))
                 {
                     camera.Position.position = pos;
                 }
                 else
                 {
-                    camera.Position.position = uncliped_pos;
+                    camera.Position.position = unclipped_pos;
                 }
             }
 
