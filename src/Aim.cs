@@ -48,7 +48,7 @@ namespace Oblerio
                 CameraDirection.position,
                 CameraDirection.forward,
                 Distance,
-                (int)GameConfig.Data.ShootLayerMask);
+                GameConfig.Data.ShootLayerMask);
             if (hits.Length == 0)
             {
                 transform.localScale = Vector3.one;
