@@ -20,7 +20,7 @@ namespace Oblerio
 		}
 
 		void Explode () {		
-			GameObject explosion = (GameObject)Instantiate(ExplosionPrefab, transform.position, transform.rotation);
+			GameObject explosion = Instantiate(ExplosionPrefab, transform.position, transform.rotation);
 		}		
 	}
 }

@@ -39,7 +39,7 @@ namespace Oblerio
 
 		public void Explode()
 		{
-			var expl = Instantiate( ExplosionPrefab ,transform.position,Quaternion.identity) as GameObject;
+			var expl = Instantiate( ExplosionPrefab ,transform.position,Quaternion.identity);
 			Destroy(expl,1.2f);
 			enabled = false;
 			Destroy(gameObject);

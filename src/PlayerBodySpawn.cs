@@ -21,7 +21,7 @@ namespace Oblerio
 			}
 			
 			if(spawn.spawned_object == null) {
-				var body = (GameObject)Instantiate(PlayerBodySpawn.Prefab, spawn.transform.position, spawn.transform.rotation);
+				var body = Instantiate(PlayerBodySpawn.Prefab, spawn.transform.position, spawn.transform.rotation);
 				spawn.Spawned(body.GetComponent<LocalPlayer>());
 			}
 
