@@ -136,7 +136,7 @@ namespace Oblerio
                 var laser = Lasers[i];
 
                 var is_hit = Physics.Raycast(laser.transform.position, laser.transform.forward, out var hit,
-                    LaserDistance, (int)GameConfig.Data.ShootLayerMask);
+                    LaserDistance, GameConfig.Data.ShootLayerMask);
 
                 if (!is_hit)
                 {

@@ -131,7 +131,7 @@ namespace Oblerio
                 var shoot_direction = lazer.transform.forward * 100f;
 
                 var is_hit = Physics.Raycast(lazer.transform.position, shoot_direction,
-                    out var hit, 1000f, (int)GameConfig.Data.ShootLayerMask);
+                    out var hit, 1000f, GameConfig.Data.ShootLayerMask);
 
 
                 lazer.enabled = true;
