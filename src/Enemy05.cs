@@ -73,7 +73,7 @@ namespace Oblerio
 			if( is_hit && hit_info.collider.CompareTag("Player") )
 			{
 				next_shoot = Time.time + ShootInterval;
-				var bullet = PoolManager.Pool( "enemy-05-bullet", RotationPivot.position + RotationPivot.forward*2f , RotationPivot.rotation ) as PoolItem;
+				var bullet = PoolManager.Pool( "enemy-05-bullet", RotationPivot.position + RotationPivot.forward*2f , RotationPivot.rotation );
 			}
 			else
 			{

@@ -142,7 +142,7 @@ namespace Oblerio
 
 		protected void CreateHit( Vector3 pos , Vector3 normal )
 		{
-			var hit = PoolManager.Pool( "BulletHitFX" , pos+normal/10f , Quaternion.LookRotation(normal) ) as PoolItem;
+			var hit = PoolManager.Pool( "BulletHitFX" , pos+normal/10f , Quaternion.LookRotation(normal) );
 		}
 
 		private void Open()
