@@ -7,8 +7,8 @@ namespace Oblerio {
         public override BasePickup Spawn () {
             ResourceName = "HealthPickup";
             BasePickup pickup = base.Spawn();
-            HealthPickup ammo = (HealthPickup)pickup;
-            ammo.Count = Count;
+            HealthPickup health = (HealthPickup)pickup;
+            health.Count = Count;
             return pickup;
         }
 
