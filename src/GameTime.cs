@@ -71,10 +71,8 @@ namespace Oblerio
             {
                 if (Scale < 1)
                 {
-                    var new_scale = Oblerio.GameTime.Scale + Time.unscaledDeltaTime * slowmo_restore;
-                    GameTime.Scale = new_scale;
-                    Scale = new_scale;
-                    if (GameTime.Scale > 1f) Scale = 1f;
+                    Scale += Time.unscaledDeltaTime * slowmo_restore;
+                    if (Scale > 1f) Scale = 1f;
                 }
             }
         }
