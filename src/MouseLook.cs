@@ -23,7 +23,7 @@ namespace Oblerio {
         [HideInInspector]
         public bool InvertGamepadY = false;
         
-        private PlayerInputAction look_horisontal;
+        private PlayerInputAction look_horizontal;
         private PlayerInputAction look_vertical;
         
         private float current_roll = 0;
@@ -39,7 +39,7 @@ namespace Oblerio {
         protected Vector2 m_InitialRotation = Vector2.zero;
 
         void Start() {
-            look_horisontal = PlayerInput.GetAxis("LookHorizontal");
+            look_horizontal = PlayerInput.GetAxis("LookHorizontal");
             look_vertical = PlayerInput.GetAxis("LookVertical");
 
             // Checks to see if the Mouse is linked, and if not, finds it and links it.
@@ -82,7 +82,7 @@ namespace Oblerio {
             m_Yaw += Mouse.Mouse.InputVector.x * (MouseSettings.SensitivityVal + Mouse.Mouse.AccelerationRate);
             m_Pitch -= Mouse.Mouse.InputVector.y * (MouseSettings.SensitivityVal + Mouse.Mouse.AccelerationRate);
             
-            m_Yaw += look_horisontal.Value * GamepadLookSensitivity * Time.unscaledDeltaTime;
+            m_Yaw += look_horizontal.Value * GamepadLookSensitivity * Time.unscaledDeltaTime;
             
             if (InvertGamepadY)
             {
@@ -105,7 +105,7 @@ namespace Oblerio {
             
             m_Pitch = Mathf.Clamp(m_Pitch, -RotationPitchLimit.x, -RotationPitchLimit.y);
             
-            float next_target_roll = look_horisontal.Value * RollScale;
+            float next_target_roll = look_horizontal.Value * RollScale;
             
             if (next_target_roll > 3 && current_roll < next_target_roll ||
                 next_target_roll < -3 && current_roll > next_target_roll)
