@@ -27,7 +27,7 @@ namespace Oblerio
         private AudioSource audio;
         private Collider collider;
 
-        private float[] laser_lenght = new float[4];
+        private float[] laser_length = new float[4];
 
         protected override void Start()
         {
@@ -97,7 +97,7 @@ namespace Oblerio
                 {
                     var laser = Lasers[i];
                     laser.SetPosition(0, laser.transform.position);
-                    laser.SetPosition(1, laser.transform.position + laser.transform.forward * laser_lenght[i]);
+                    laser.SetPosition(1, laser.transform.position + laser.transform.forward * laser_length[i]);
                 }
             }
         }
@@ -140,11 +140,11 @@ namespace Oblerio
 
                 if (!is_hit)
                 {
-                    laser_lenght[i] = LaserDistance;
+                    laser_length[i] = LaserDistance;
                     continue;
                 }
 
-                laser_lenght[i] = hit.distance;
+                laser_length[i] = hit.distance;
                 
                 if (!is_open || !hit.collider.CompareTag("Player"))
                     continue; // closed, or no player hit

@@ -10,7 +10,7 @@ namespace Oblerio
 		public float Interval = 0.1f;
 		
 		Dictionary<string, GameObject> prefab_index = new Dictionary<string, GameObject>();
-		Queue<ExplodeQueueItem> quene = new Queue<ExplodeQueueItem>();
+		Queue<ExplodeQueueItem> queue = new Queue<ExplodeQueueItem>();
 
 		void Awake () {
 			Instance = this;
@@ -36,7 +36,7 @@ namespace Oblerio
 
 		public static void Explode(string name, Vector3 pos, Quaternion rot) {
 			var item = new ExplodeQueueItem(name, pos, rot);
-			if(Instance.quene.Count == 0 && Instance.last_time < (Time.time - Instance.Interval)) {
+			if(Instance.queue.Count == 0 && Instance.last_time < (Time.time - Instance.Interval)) {
 				Instance.explode(item);
 			} else {
 				Instance.enqueue(item);
@@ -49,7 +49,7 @@ namespace Oblerio
 		}
 
 		void enqueue(ExplodeQueueItem item) {
-			Instance.quene.Enqueue(item);
+			Instance.queue.Enqueue(item);
 			if(coroutine == null) {
 				coroutine = StartCoroutine(wait(Interval - (Time.time - last_time)));
 			}
@@ -58,8 +58,8 @@ namespace Oblerio
 		Coroutine coroutine; 
 		IEnumerator wait (float delay) {
 			yield return new WaitForSeconds(delay);
-			while(quene.Count > 0) {
-				var item = quene.Dequeue();
+			while(queue.Count > 0) {
+				var item = queue.Dequeue();
 				explode(item);
 				yield return new WaitForSeconds(Interval);
 			}

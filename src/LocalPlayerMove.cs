@@ -135,14 +135,14 @@ namespace Oblerio
                 input.rotation_y = root.Camera.Direction.rotation.eulerAngles.y;
             }
             
-            grount_check();
+            ground_check();
             
             update_rigidbody(input);
             
             update_animation(platform == null ? Rigidbody.velocity : Rigidbody.velocity - platform.velocity);
         }
 
-        void grount_check() {
+        void ground_check() {
             var grounded_before = IsGrounded;
             
             RaycastHit hit;
@@ -184,10 +184,10 @@ namespace Oblerio
             } else if (forward_vert > 170) {
                 forward = -input.up;
             }
-            Vector3 forward_horisontal = new Vector3(forward.x, 0, forward.z).normalized;
-            Vector3 right_horisontal = new Vector3(input.right.x, 0, input.right.z).normalized;
+            Vector3 forward_horizontal = new Vector3(forward.x, 0, forward.z).normalized;
+            Vector3 right_horizontal = new Vector3(input.right.x, 0, input.right.z).normalized;
 
-            Vector3 velocity = forward_horisontal * input.vector.y * Speed * GameTime.Delta + right_horisontal * input.vector.x * Speed * GameTime.Delta;
+            Vector3 velocity = forward_horizontal * input.vector.y * Speed * GameTime.Delta + right_horizontal * input.vector.x * Speed * GameTime.Delta;
             velocity = Vector3.ProjectOnPlane(velocity, ground_normal);
 
             if (input.jump && Time.time - was_grounded_time < was_grounded_time_limit) {

@@ -45,11 +45,11 @@ namespace  Oblerio
 		{
 			if( !is_hit && enabled)
 			{
-				StartCoroutine( update_meterials() );
+				StartCoroutine( update_materials() );
 			}
 		}
 		
-		IEnumerator update_meterials ()
+		IEnumerator update_materials ()
 		{
 			is_hit = true;
 			

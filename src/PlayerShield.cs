@@ -47,17 +47,17 @@ namespace Oblerio {
 
         private void Update () {
             if (shield_action.IsPressed) {
-                Repaire(EnergyRestoreOn);
+                Repair(EnergyRestoreOn);
                 if (!destroyed && !Model.activeSelf) Model.SetActive(true);
             } else {
-                Repaire(EnergyRestoreOff);
+                Repair(EnergyRestoreOff);
                 if (Model.activeSelf) Model.SetActive(false);
             }
 
             if (!is_hit) ModelMaterial.color = StateGradient.Evaluate(energy / MaxEnergy);
         }
 
-        private void Repaire (float value) {
+        private void Repair (float value) {
             if (energy < MaxEnergy) energy += Time.deltaTime * value;
 
             if (destroyed && energy >= MaxEnergy) destroyed = false;

@@ -322,7 +322,7 @@ namespace Oblerio
             // we hit an object with the ray
             if (sight_result)
             {
-                var norm_bulllet = dir.normalized;
+                var norm_bullet = dir.normalized;
                 float dist_to_camera = Vector3.Distance(hit.point, player.Camera.Aim.transform.position);
                 if (dist_to_camera > 5f)
                 {
@@ -339,12 +339,12 @@ namespace Oblerio
 
                     // The dot is pulled 0.05 units back along the ray so it sits in front of the
                     // hit surface, facing along the surface normal.
-                    DotSight.transform.position = hit.point + norm_bulllet * -0.05f;
+                    DotSight.transform.position = hit.point + norm_bullet * -0.05f;
                     DotSight.transform.rotation = Quaternion.LookRotation(hit.normal);
 
                     // The laser starts a third of the hit distance out from BulletSpawnPosition;
                     // for a hit 30 units away it runs from 10 units out to the hit point.
-                    LazerSight.SetPosition(0, BulletSpawnPosition.position + norm_bulllet * hit.distance / 3);
+                    LazerSight.SetPosition(0, BulletSpawnPosition.position + norm_bullet * hit.distance / 3);
                     LazerSight.SetPosition(1, hit.point);
                 }
                 else
