@@ -84,29 +84,25 @@ namespace Oblerio
 		RayHitComparer hitComparer = new RayHitComparer(); 
 		private void cast_sphere()
 		{
-			int min_dist=-1;
+			int hit_index=-1;
 
-			var check_pos = transform.position;
-			var dist = 0f;
-
-			var ray = Physics.RaycastAll( transform.position , Vector3.down , MovementSettings.Distance );
-			System.Array.Sort( ray, hitComparer );
-			for(int j=0;j<ray.Length;++j)
+			var hits = Physics.RaycastAll( transform.position , Vector3.down , MovementSettings.Distance );
+			System.Array.Sort( hits, hitComparer );
+			for(int j=0;j<hits.Length;++j)
 			{
-				var hit = ray[j];
+				var hit = hits[j];
 				if( hit.collider.isTrigger ){ continue; }
 				if( hit.point.y<transform.position.y && 
 				    Vector3.Angle( hit.normal , Vector3.up )<80f && hit.collider.gameObject!=gameObject )
 				{
-					min_dist = j;
+					hit_index = j;
 					break;
 				}
 			}
-			if( min_dist>-1 )
+			if( hit_index>-1 )
 			{
-				var intersect = ray[min_dist];
+				var intersect = hits[hit_index];
 				rigidbody.AddForce( intersect.normal*( MovementSettings.Distance-intersect.distance )*MovementSettings.Power*( (float)System.Math.Sin( Time.time*4)/2f+2) );
-				dist = intersect.distance;
 			}
 		}
 
