@@ -45,7 +45,7 @@ namespace Oblerio
 			Vector3 forward_vector = new Vector3(cam_forward_vector.x, 0f, cam_forward_vector.z).normalized;
 			Vector3 right_vector = new Vector3(CameraDirection.right.x, 0f, CameraDirection.right.z).normalized;
 
-			Vector3 move_vector = forward_vector * input.y * Speed * GameTime.Delta + right_vector * input.x * Speed * GameTime.Delta; ;
+			Vector3 move_vector = forward_vector * input.y * Speed * GameTime.Delta + right_vector * input.x * Speed * GameTime.Delta;
 
 			Vector3 velocityChange = (move_vector - Rigidbody.velocity);
 			velocityChange.y = 0f;
