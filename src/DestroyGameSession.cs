@@ -20,9 +20,9 @@ namespace Oblerio
 			}
 		}
 
-		void OnDestroyed(DestroyTarget pickup)
+		void OnDestroyed(DestroyTarget target)
 		{
-			pickup.OnDestroy -= OnDestroyed;
+			target.OnDestroy -= OnDestroyed;
 
 			TargetCountDestroyed++;
 			if (TargetCountDestroyed == TargetCountTotal)
