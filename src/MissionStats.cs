@@ -47,7 +47,7 @@ namespace Oblerio
 		static void log_analytics(string type, string scene, int from, int to, string time) {
 			AnalyticsApi.LogEvent("GameSession", "mission.level." + type,
 			                      "scene", scene,
-			                      "time", time.ToString(),
+			                      "time", time,
 			                      "from", from.ToString(),
 			                      "to", to.ToString());
 		}

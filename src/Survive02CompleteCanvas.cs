@@ -30,7 +30,7 @@ namespace Oblerio
         {
             if (continue_action.IsPressed)
             {
-                continue_timer += Time.unscaledDeltaTime * 1f;
+                continue_timer += Time.unscaledDeltaTime;
             }
             else if (continue_timer > 0f)
             {
