@@ -25,7 +25,6 @@ namespace Oblerio
 		// ------------------------------------------------------------------------
 		void FixedUpdate()
 		{
-			float dist = 0f;
 			RaycastHit hit;
 			float cast = MaxCastDistance;
 			bool casted = Physics.Raycast(transform.position, transform.forward, out hit, cast);

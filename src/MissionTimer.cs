@@ -56,7 +56,6 @@ namespace Oblerio
 					var levels = (JSONArray)JSONArray.Parse(str);
 					foreach(JSONClass level in levels) {
 						var name = level["level"].Value;
-						var difficulty = level["difficulty"].AsInt;
 						var time = level["time"].AsFloat;
 						times.Add(name, time);
 					}

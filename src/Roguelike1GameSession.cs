@@ -144,8 +144,6 @@ namespace Oblerio
 
             string new_scene = "Roguelike01-Room" + (Rooms.Count + 1);
 
-            var scene =  SceneManager.GetSceneByName(new_scene);
-
             Debug.Log(new_scene);
 
 

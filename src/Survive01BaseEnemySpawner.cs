@@ -30,8 +30,6 @@ namespace Oblerio {
 			else {
 				yield return wait3;
 			}
-			Vector3 point = Vector3.zero;
-			float distance = 0f;
 			while (active_count < (int)ActiveCountLimit) {
 				active_count++;
 				spawn_one(PrefabName);

@@ -159,8 +159,6 @@ namespace Oblerio {
 				else {
 					yield return wait3;
 				}
-				Vector3 point = Vector3.zero;
-				float distance = 0f;
 				while (active_count < (int)active_limit) {
 					active_count++;
 					var enemy = SpawnOne(type);
