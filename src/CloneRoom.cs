@@ -7,7 +7,7 @@ namespace Oblerio {
 		public GameObject Source;
 
 		void Awake () {
-			var new_obj = GameObject.Instantiate(Source, transform.position, transform.rotation);
+			GameObject.Instantiate(Source, transform.position, transform.rotation);
 		}
 	
 	}
