@@ -13,13 +13,13 @@ namespace Oblerio
 
         protected SurvivePointPickupCounterCanvas[] canvases;
         private float exit_timeout;
-        private List<BasePickup> droped_pickups;
+        private List<BasePickup> dropped_pickups;
 
 
         protected override void Awake()
         {
             base.Awake();
-            droped_pickups = new List<BasePickup>();
+            dropped_pickups = new List<BasePickup>();
             canvases = FindObjectsOfType<SurvivePointPickupCounterCanvas>();
         }
 
@@ -39,7 +39,7 @@ namespace Oblerio
         {
             var point = PoolManager.Pool(DropPrefabName, pos, Quaternion.identity) as BasePickup;
             point.OnPickuped += HandleOnPickuped;
-            droped_pickups.Add(point);
+            dropped_pickups.Add(point);
         }
 
         private void HandleOnPickuped(BasePickup pickup)
@@ -48,9 +48,9 @@ namespace Oblerio
 
             PointCountPickuped++;
 
-            if (droped_pickups.Contains(pickup))
+            if (dropped_pickups.Contains(pickup))
             {
-                droped_pickups.Remove(pickup);
+                dropped_pickups.Remove(pickup);
             }
 
             if (OnPointPickuped != null)
@@ -83,13 +83,13 @@ namespace Oblerio
 
         protected virtual void OnDisable()
         {
-            foreach (var item in droped_pickups)
+            foreach (var item in dropped_pickups)
             {
                 item.OnPickuped -= HandleOnPickuped;
                 item.Release();
             }
 
-            droped_pickups.Clear();
+            dropped_pickups.Clear();
         }
     }
 }
