@@ -115,12 +115,12 @@ namespace Oblerio
 
         private void OnPickupReject(PlayerInfo pi, NetworkMessageType type, NetworkReader reader)
         {
-            int flag_uid = reader.ReadInt32();
+            int player_id = reader.ReadInt32();
 
             //Флаг уже подобран другим игроком
-            if (Players.Players.ContainsKey(flag_uid))
+            if (Players.Players.ContainsKey(player_id))
             {
-                var player = Players.Players[flag_uid];
+                var player = Players.Players[player_id];
                 Flag.Attach(player.PlayerBody.transform);
             }
 
@@ -156,8 +156,8 @@ namespace Oblerio
                 yield return new WaitForSeconds(0.1f);
             }
 
-            var response = Players.Players[player_id];
-            Flag.Attach(response.PlayerBody.transform);
+            var player = Players.Players[player_id];
+            Flag.Attach(player.PlayerBody.transform);
         }
 
         private void OnFlagDroped(PlayerInfo pi, NetworkMessageType type, NetworkReader reader)
