@@ -35,7 +35,7 @@ namespace Oblerio
 
             Debug.Log("OnResultMessage: " + ClientManager.State.TeamID);
 
-            if (ClientManager.State.TeamID == RoomObjectID.SpectatorTeam || (int)(ClientManager.State.TeamID) == 0)
+            if (ClientManager.State.TeamID == RoomObjectID.SpectatorTeam || ClientManager.State.TeamID == RoomObjectID.None)
             {
                 Debug.Log("OnResultMessage: SpectatorTeam");
                 OnMatchResultExec(new MatchResultInfo() { 

@@ -70,7 +70,7 @@ namespace Oblerio
 
             var player = other.GetComponent<LocalPlayer>();
             var teamp = other.GetComponent<TeamPlayer>();
-            if ((int)teamp.TeamID == 0)
+            if (teamp.TeamID == RoomObjectID.None)
                 return;
 
             //Найден вражеский игрок, значит мы наталкиваемся на вражеский флаг
