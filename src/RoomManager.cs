@@ -69,7 +69,7 @@ public class RoomManager : MonoBehaviour
 		this.CallClientReadyCallbacks();
 	}
 
-	private void Conection_OnReceive( NetworkMessageType type, NetworkReader reader, int channel_id, byte[] arg3 )
+	private void Conection_OnReceive( NetworkMessageType type, NetworkReader reader, int channel_id, byte[] data )
 	{
 		var uid = reader.ReadInt32();
 		if( this.NetworkObjects.ContainsKey( uid ) )
