@@ -109,7 +109,7 @@ namespace Oblerio
 
         void Update()
         {
-            int recHostId;
+            int recConnectionId;
             int recChannelId;
             int dataSize;
             byte error;
@@ -123,7 +123,7 @@ namespace Oblerio
                 // recConnectionId; every event is read into the same receive buffer.
                 recNetworkEvent = NetworkTransport.ReceiveFromHost(
                         socketId,
-                        out recHostId,
+                        out recConnectionId,
                         out recChannelId,
                         receive_message_buffer,
                         receive_message_size,
@@ -138,16 +138,16 @@ namespace Oblerio
                 switch (recNetworkEvent)
                 {
                     case NetworkEventType.BroadcastEvent:
-                        OnBroadcastEvent(recHostId, recChannelId, receive_message_buffer, receive_message_size, dataSize, error);
+                        OnBroadcastEvent(recConnectionId, recChannelId, receive_message_buffer, receive_message_size, dataSize, error);
                         break;
                     case NetworkEventType.ConnectEvent:
-                        OnConnectEvent(recHostId, recChannelId, receive_message_buffer, receive_message_size, dataSize, error);
+                        OnConnectEvent(recConnectionId, recChannelId, receive_message_buffer, receive_message_size, dataSize, error);
                         break;
                     case NetworkEventType.DataEvent:
-                        OnDataEvent(recHostId, recChannelId, receive_message_buffer, receive_message_size, dataSize, error);
+                        OnDataEvent(recConnectionId, recChannelId, receive_message_buffer, receive_message_size, dataSize, error);
                         break;
                     case NetworkEventType.DisconnectEvent:
-                        OnDisconnectEvent(recHostId, recChannelId, receive_message_buffer, receive_message_size, dataSize, error);
+                        OnDisconnectEvent(recConnectionId, recChannelId, receive_message_buffer, receive_message_size, dataSize, error);
                         break;
                 }
             }
