@@ -36,9 +36,8 @@ public class TeamPlayerSpawnPositionManager : PlayerSpawnPositionManager
 		}
 
 		var idx = UnityEngine.Random.Range( 0, team_points.Count );
-		var pos = team_points[idx];
 
-		return pos;
+		return team_points[idx];
 	}
 
 	private void OnLocalPlayerSpawn()
