@@ -38,8 +38,8 @@ public class RoomManager : MonoBehaviour
 		ClientManagerSpawner.OnClientManagerSpawn( manager =>
 		{
 			this.Connection = manager.Connection;
-			this.Connection.OnReceive += this.Conection_OnReceive;
-			this.Connection.OnDisconnect += this.Conection_OnDisconnect;
+			this.Connection.OnReceive += this.Connection_OnReceive;
+			this.Connection.OnDisconnect += this.Connection_OnDisconnect;
 
 			if( this.Connection.IsConnected )
 			{
@@ -59,8 +59,8 @@ public class RoomManager : MonoBehaviour
 			return;
 		}
 		this.Connection.OnConnect -= this.Connection_OnConnect;
-		this.Connection.OnReceive -= this.Conection_OnReceive;
-		this.Connection.OnDisconnect -= this.Conection_OnDisconnect;
+		this.Connection.OnReceive -= this.Connection_OnReceive;
+		this.Connection.OnDisconnect -= this.Connection_OnDisconnect;
 		this.Connection = null;
 	}
 
@@ -69,7 +69,7 @@ public class RoomManager : MonoBehaviour
 		this.CallClientReadyCallbacks();
 	}
 
-	private void Conection_OnReceive( NetworkMessageType type, NetworkReader reader, int channel_id, byte[] data )
+	private void Connection_OnReceive( NetworkMessageType type, NetworkReader reader, int channel_id, byte[] data )
 	{
 		var uid = reader.ReadInt32();
 		if( this.NetworkObjects.ContainsKey( uid ) )
@@ -91,7 +91,7 @@ public class RoomManager : MonoBehaviour
 		}
 	}
 
-	private void Conection_OnDisconnect()
+	private void Connection_OnDisconnect()
 	{
 		Game.ReloadScene();
 	}
