@@ -27,8 +27,8 @@ public class MultiplayerRestartSequence : MonoBehaviour
 	}
 	protected virtual IEnumerator stop_match()
 	{
-		var local_payer = FindObjectOfType<LocalPlayer>();
-		if( local_payer != null )
+		var local_player = FindObjectOfType<LocalPlayer>();
+		if( local_player != null )
 		{
 			if( this.Session.RespawnSequence.IsRuning )
 			{
@@ -36,8 +36,8 @@ public class MultiplayerRestartSequence : MonoBehaviour
 			}
 			else
 			{
-				local_payer.HideBody();
-				this.Session.InstantiatePlayerDeathPrefab( local_payer.transform.position, Quaternion.identity );
+				local_player.HideBody();
+				this.Session.InstantiatePlayerDeathPrefab( local_player.transform.position, Quaternion.identity );
 			}
 		}
 
