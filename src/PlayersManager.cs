@@ -175,15 +175,15 @@ namespace Oblerio
 
 			Players.Add(remote_player.ID, remote_player);
 
-			GameObject prefab = Instantiate(RemotePlayerPrefab);
-			RemotePlayerMove move = prefab.GetComponent<RemotePlayerMove>();
+			GameObject obj = Instantiate(RemotePlayerPrefab);
+			RemotePlayerMove move = obj.GetComponent<RemotePlayerMove>();
 			move.net.UID = uid;
 			move.transform.position = pos;
 			move.transform.rotation = Quaternion.Euler(0f, angle, 0f);
 			move.IsGrounded = grounded;
 			
 			remote_player.PlayerBody = move.net;
-			RemotePlayer remote = prefab.GetComponent<RemotePlayer>();
+			RemotePlayer remote = obj.GetComponent<RemotePlayer>();
 			remote.PlayerInfo = remote_player;
 			remote.NameText.text = username;
 			
