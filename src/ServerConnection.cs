@@ -160,8 +160,8 @@ namespace Oblerio
             // the first server heard is joined.
             if (connecting || connected) return;
 
-            byte error2;
-            NetworkTransport.GetBroadcastConnectionInfo(socketId, out string ip, out int port, out error2);
+            byte info_error;
+            NetworkTransport.GetBroadcastConnectionInfo(socketId, out string ip, out int port, out info_error);
 
             byte broadcast_error;
             NetworkTransport.GetBroadcastConnectionMessage(socketId,
