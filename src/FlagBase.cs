@@ -69,12 +69,12 @@ namespace Oblerio
                 return;
 
             var player = other.GetComponent<LocalPlayer>();
-            var teamp = other.GetComponent<TeamPlayer>();
-            if (teamp.TeamID == RoomObjectID.None)
+            var team_player = other.GetComponent<TeamPlayer>();
+            if (team_player.TeamID == RoomObjectID.None)
                 return;
 
             //Найден вражеский игрок, значит мы наталкиваемся на вражеский флаг
-            if (teamp.TeamID != TeamID)
+            if (team_player.TeamID != TeamID)
             {
                 if (Flag.State == TheFlagState.Base)
                 {
