@@ -24,8 +24,8 @@ namespace Oblerio
 
 		public event Action OnJoinedToRoom;
 		public event Action OnLocalPlayerSpawn;
-		public event Action<PlayerInfo> OnRemomePlayerSpawn;
-		public event Action<PlayerInfo> OnRemomePlayerDisconnect;
+		public event Action<PlayerInfo> OnRemotePlayerSpawn;
+		public event Action<PlayerInfo> OnRemotePlayerDisconnect;
 
 		protected virtual void Start ()
 		{
@@ -197,8 +197,8 @@ namespace Oblerio
 				Debug.Log("OnPlayerSpawn: " + team_player.TeamID);
 			}
 			
-			if ( OnRemomePlayerSpawn != null ) 
-				OnRemomePlayerSpawn(remote_player);
+			if ( OnRemotePlayerSpawn != null ) 
+				OnRemotePlayerSpawn(remote_player);
 			
 			Debug.Log("Remote: " + remote_player.ID + " | " + remote_player.Name + " | " + uid);
 		}
@@ -215,8 +215,8 @@ namespace Oblerio
 				if ( remote_player.PlayerBody != null )
 					Destroy(remote_player.PlayerBody.gameObject);
 
-				if ( OnRemomePlayerDisconnect != null )
-					OnRemomePlayerDisconnect(remote_player);
+				if ( OnRemotePlayerDisconnect != null )
+					OnRemotePlayerDisconnect(remote_player);
 
 				Debug.Log("OnDisconnectRemote: (" + id + ") " + remote_player.Name);
 			}

@@ -17,8 +17,8 @@ namespace Oblerio
 		private void Awake ()
 		{
 			players = GetComponent<PlayersManager>();
-			players.OnRemomePlayerSpawn += Players_OnRemomePlayerSpawn;
-			players.OnRemomePlayerDisconnect += Players_OnRemomePlayerDisconnect;
+			players.OnRemotePlayerSpawn += Players_OnRemotePlayerSpawn;
+			players.OnRemotePlayerDisconnect += Players_OnRemotePlayerDisconnect;
 			
 			FindObjectOfType<CameraSpawn>().OnSpawn(OnCameraSpawn);
 		}
@@ -104,7 +104,7 @@ namespace Oblerio
 			}
 		}
 		
-		private void Players_OnRemomePlayerSpawn (PlayerInfo player)
+		private void Players_OnRemotePlayerSpawn (PlayerInfo player)
 		{
 			if ( enabled && aligner == null ) {
 				ChangePlayer();
@@ -112,7 +112,7 @@ namespace Oblerio
 			}
 		}
 		
-		private void Players_OnRemomePlayerDisconnect (PlayerInfo player)
+		private void Players_OnRemotePlayerDisconnect (PlayerInfo player)
 		{
 			AlignSpectatorCamera aligner = player.PlayerBody.GetComponent<AlignSpectatorCamera>();
 			if ( aligner == this.aligner ) 
